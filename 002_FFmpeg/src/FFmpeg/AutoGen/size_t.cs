@@ -1,0 +1,5 @@
+namespace FFmpeg.AutoGen {
+	public struct size_t {
+		public uint value;
+	}
+}

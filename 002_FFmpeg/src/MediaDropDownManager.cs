@@ -1,0 +1,68 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+
+/// <summary>
+/// Keeps a drop-down in step with projectClips and sends the chosen clip to playback and to the
+/// waveform view.
+/// </summary>
+public class MediaDropDownManager : MonoBehaviour
+{
+    public Dropdown droper;
+    public WaveFormTest wavering;
+    public List<AudioClip> projectClips;
+    public AudioSource playback;
+    public bool firsttime;
+
+     void Start()
+    {
+        foreach (AudioClip clips in projectClips)
+        {
+            droper.options.Add(new Dropdown.OptionData()
+            {
+                text = clips.name,
+            });
+            Debug.Log(clips.samples);
+        }
+    }
+
+    public void createNewDropper(AudioClip clips)
+    {
+        // The clip and its option are added together, so option N keeps pointing at projectClips[N
+        // - 1].
+        projectClips.Add(clips);
+        droper.options.Add(new Dropdown.OptionData()
+        {
+            text = clips.name,
+        });
+    }
+
+     void Update()
+    {
+        
+    }
+
+    public void DropdownChanged()
+    {
+
+        if (droper.value > 0 && firsttime == true)
+        {
+           
+            // Option 0 is not a clip, so selections map one index lower into projectClips.
+            playback.clip = projectClips[droper.value -1];
+            wavering.okStart(projectClips[droper.value - 1]);
+
+        }
+        else
+        {
+            playback.clip = projectClips[droper.value - 1];
+            wavering.okStart(projectClips[droper.value - 1]);
+            firsttime = true;
+        }
+
+
+    }
+    
+}
