@@ -75,7 +75,9 @@ namespace UnityEngine
         }
         public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object obj) { }
-        public static T FindObjectOfType<T>() where T : Object => Engine.Behaviours.OfType<T>().FirstOrDefault(b => b is Component c && c.gameObject.activeInHierarchy);
+        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
+        public static Object FindObjectOfType(Type type) => type == null ? null
+            : Engine.Objects.SelectMany(o => o.components).FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed && c.gameObject.activeInHierarchy);
     }
 
     public class GameObject : Object

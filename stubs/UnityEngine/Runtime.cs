@@ -167,6 +167,9 @@ namespace UnityEngine
         }
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+
+        /// <summary>Every live component of the type, on active and inactive objects.</summary>
+        public static Object[] FindObjectsOfTypeAll(Type type) => Engine.Objects.SelectMany(o => o.components).Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray();
     }
 
     public class Sprite : Object { }

@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using Player;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>Builds the scene as the Player does, on a new data folder, and runs the Player's commands.</summary>
+    public static class App
+    {
+        public static string Data => HostSettings.DataPath;
+
+        public static void Start(bool startUp = true)
+        {
+            HostSettings.DataPath = Path.Combine(Path.GetTempPath(), "player-tests", Guid.NewGuid().ToString("N"));
+            HostSettings.S3Folder = Path.Combine(HostSettings.DataPath, "..", "S3-" + Path.GetFileName(HostSettings.DataPath));
+            HostSettings.VideoFolder = Path.Combine(HostSettings.DataPath, "..", "Videos-" + Path.GetFileName(HostSettings.DataPath));
+            HostSettings.Online = true;
+            HostSettings.MicWav = "";
+            Directory.CreateDirectory(Data);
+            Scene.Build();
+            if (startUp) Run("wait 4");
+        }
+
+        /// <summary>Runs Player commands, one a line; fails on an error the command or a script reports.</summary>
+        public static string Run(string lines)
+        {
+            string output = "";
+            foreach (string line in lines.Split('\n'))
+            {
+                string o = Commands.Run(line);
+                Assert.False(o != null && o.StartsWith("error:"), line + " -> " + o);
+                output += o;
+            }
+            Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+            return output;
+        }
+
+        public static string Print(string path) => Commands.Show(Commands.Resolve(path));
+    }
+}
