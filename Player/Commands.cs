@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -80,6 +81,8 @@ namespace Player
                 PropertyInfo p = t.GetProperty(seg, Members);
                 if (p != null) return p.GetValue(cur);
             }
+            MethodInfo m = cur.GetType().GetMethod(seg, Members, Type.EmptyTypes);
+            if (m != null) return m.Invoke(cur, null);
             throw new ArgumentException("no " + seg + " on " + cur.GetType().Name);
         }
 
@@ -170,7 +173,7 @@ namespace Player
                 case IEnumerable e: return string.Join(", ", e.Cast<object>().Select(Show));
                 case IFormattable f: return f.ToString(null, CultureInfo.InvariantCulture);
             }
-            FieldInfo name = o.GetType().GetField("name");
+            FieldInfo name = o.GetType().GetField("name") ?? o.GetType().GetFields().FirstOrDefault(f => typeof(Object).IsAssignableFrom(f.FieldType));
             return name != null ? Show(name.GetValue(o)) : o.ToString();
         }
     }

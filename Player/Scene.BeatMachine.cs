@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using UnityEngine.UI;
 
 namespace Player

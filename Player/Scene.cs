@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using UnityEngine.Audio;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -33,7 +34,7 @@ namespace Player
             System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
             System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
             Engine.Reset();
-            single.Clear(); Release.Clear();
+            single.Clear(); Release.Clear(); windows = null;
             Engine.BeginScene();
             GameObject cam = Node("Main Camera", null);
             Camera.main = cam.AddComponent<Camera>();
@@ -47,10 +48,12 @@ namespace Player
                 Single(t, canvas);
 
             BuildBeatMachine();
+            BuildGeneration();
             BuildEffects();
             BuildProjects();
             BuildRecord();
             BuildStore();
+            BuildCloud();
             BuildTimeline();
             BuildWindows();
             BuildMedia();
@@ -60,6 +63,8 @@ namespace Player
         }
 
         static partial void BuildBeatMachine();
+        static partial void BuildGeneration();
+        static partial void BuildCloud();
         static partial void BuildEffects();
         static partial void BuildProjects();
         static partial void BuildRecord();
