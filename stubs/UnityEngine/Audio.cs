@@ -220,7 +220,7 @@ namespace UnityEngine
         {
             AudioClip c = v.clip;
             if (c.samples == 0) return false;
-            double rate = (v.oneShot ? 1 : pitch) * c.frequency / AudioSettings.outputSampleRate;
+            double rate = pitch * c.frequency / AudioSettings.outputSampleRate;
             float gain = mute ? 0 : volume * v.volume;
             for (int i = (int)Math.Max(0, v.start - from); i < frames; i++)
             {
