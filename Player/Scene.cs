@@ -57,6 +57,7 @@ namespace Player
             BuildTimeline();
             BuildWindows();
             BuildMedia();
+            BuildUi();
 
             foreach (Component c in single.Values.ToList()) Fill(c);
             Engine.EndScene();
@@ -72,6 +73,7 @@ namespace Player
         static partial void BuildTimeline();
         static partial void BuildWindows();
         static partial void BuildMedia();
+        static partial void BuildUi();
 
         // Building blocks
 

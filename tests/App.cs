@@ -25,6 +25,13 @@ namespace Tests
             if (startUp) Run("wait 4");
         }
 
+        /// <summary>The next start of the app on the same data folder.</summary>
+        public static void Restart()
+        {
+            Scene.Build();
+            Run("wait 4");
+        }
+
         /// <summary>Runs Player commands, one a line; fails on an error the command or a script reports.</summary>
         public static string Run(string lines)
         {

@@ -1,0 +1,71 @@
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class UiTests
+    {
+        [Fact]
+        public void DockOpensToTheFrontBringsAWindowForwardAndHidesTheFrontOne()
+        {
+            App.Start();
+            const string save = "GlobalControls.saveWindow.WindowController";
+            Assert.Equal("none", App.Print("GlobalControls.activeWindow"));
+            App.Run($"call {save}.DockButton\nwait 1");
+            Assert.Equal("Save Window", App.Print("GlobalControls.activeWindow"));
+            Assert.Equal("True", App.Print(save + ".IsFront"));
+            Assert.Equal("(0.0, 0.0, 0.0)", App.Print(save + ".transform.position"));
+
+            App.Run("call GlobalControls.importWindow.DockButton\nwait 1");
+            Assert.Equal("Import Window", App.Print("GlobalControls.activeWindow"));
+            Assert.Equal("False", App.Print(save + ".IsFront"));
+            App.Run($"call {save}.DockButton\nwait 0.1");
+            Assert.Equal("Save Window", App.Print("GlobalControls.activeWindow"));
+            Assert.Equal("True", App.Print(save + ".active"));
+
+            App.Run($"call {save}.DockButton\nwait 1");
+            Assert.Equal("Import Window", App.Print("GlobalControls.activeWindow"));
+            Assert.Equal("False", App.Print(save + ".active"));
+            Assert.Equal("(0.0, -2000.0, 0.0)", App.Print(save + ".transform.position"));
+        }
+
+        [Fact]
+        public void TutorialShowsOnTheFirstStartOnlyAndOnReload()
+        {
+            App.Start();
+            Assert.Equal("Tutorial", App.Print("OnBoardingListener.0"));
+            App.Restart();
+            Assert.Equal("Tutorial (inactive)", App.Print("OnBoardingListener.0"));
+            App.Run("call OnBoardingListener.OnBoardReload");
+            Assert.Equal("Tutorial", App.Print("OnBoardingListener.0"));
+        }
+
+        [Fact]
+        public void OnboardingStepsThroughItsScreensAndCloses()
+        {
+            App.Start();
+            PlayerPrefs.DeleteKey("firstTime");
+            for (int i = 2; i <= 5; i++)
+            {
+                App.Run("call OnBoardingManager.Onboardswitch");
+                Assert.Equal($"Screen {i}", App.Print($"OnBoardingManager.screen{i}"));
+                Assert.Equal($"Screen {i - 1} (inactive)", App.Print($"OnBoardingManager.screen{i - 1}"));
+            }
+            App.Run("call OnBoardingManager.Onboardswitch");
+            Assert.Equal("Tutorial (inactive)", App.Print("OnBoardingListener.0"));
+            Assert.Equal("0", App.Print("OnBoardingManager.screenNum"));
+            Assert.True(PlayerPrefs.HasKey("firstTime"));
+
+            App.Run("call Onboard.Next");
+            Assert.Equal("Next", App.Print("Onboard.nextBut.0.Text"));
+            Assert.Equal("Back Button", App.Print("Onboard.backBut"));
+            App.Run("call Onboard.Next");
+            Assert.Equal("Done!", App.Print("Onboard.nextBut.0.Text"));
+            App.Run("call Onboard.Back\ncall Onboard.Back\ncall Onboard.Back");
+            Assert.Equal("Okay", App.Print("Onboard.nextBut.0.Text"));
+            Assert.Equal("Back Button (inactive)", App.Print("Onboard.backBut"));
+            App.Run("call Onboard.Next\ncall Onboard.Next\ncall Onboard.Next");
+            Assert.Equal("Onboard (inactive)", App.Print("Onboard.gameObject"));
+        }
+    }
+}
