@@ -3873,7 +3873,9 @@ public class BeatMachine : MonoBehaviour {
 			if(rowSel[i].isOn) {
 				string rowInfo = GetRowInfo(i, false);
 				ClearRow(i);
-				AugmentRow(rowInfo, i, false);
+				if(!rowInfo.Equals("blank")) {
+					AugmentRow(rowInfo, i, false);
+				}
 			}
 		}
 
