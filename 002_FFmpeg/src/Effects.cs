@@ -445,7 +445,8 @@ public class Effects : MonoBehaviour {
 			+ echoDelaySlider.value.ToString ("F3") + "," + echoDecaySlider.value.ToString ("F2") + "," 
 			+ chorusWetSlider.value.ToString ("F2") + "," + chorusDrySlider.value.ToString ("F2") + "," 
 			+ chorusRateSlider.value.ToString ("F3") + "," + chorusDepthSlider.value.ToString ("F2") + "," + chorusDelaySlider.value.ToString ("F3") + "," 
-			+ reverbDropDown.value.ToString ("F0") + "," + volumeSlider.value.ToString ("F2") + "," + pitchSlider.value.ToString ("F3");
+			+ reverbDropDown.value.ToString ("F0") + "," + volumeSlider.value.ToString ("F2") + "," + pitchSlider.value.ToString ("F3") + ","
+			+ highCutoffSlider.value.ToString ("F2") + "," + highResSlider.value.ToString ("F2");
 	}
 
 	/// <summary>
@@ -477,6 +478,8 @@ public class Effects : MonoBehaviour {
 			volumeSlider.value = float.Parse (ef [17]);
 			pitchSlider.value = float.Parse (ef [18]);
 		}
+		highCutoffSlider.value = float.Parse (ef [19]);
+		highResSlider.value = float.Parse (ef [20]);
 	}
 
 	/// <summary>
