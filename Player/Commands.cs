@@ -13,7 +13,7 @@ using UnityEngine.UI;
 namespace Player
 {
     /// <summary>
-    /// The typed commands that stand for a user's taps: call, set, wait, key, mouse, print, quit.
+    /// The typed commands that stand for a user's taps: call, set, wait, key, mouse, print, pause, quit.
     /// A path starts with a scene component's type and goes on by fields, list indices, child indices
     /// and component types (e.g. BeatMachine.row.0.3.BM_Tog).
     /// </summary>
@@ -38,6 +38,7 @@ namespace Player
                     case "key": Input.PressButton(words[1]); break;
                     case "mouse": Engine.Mouse(Parse<float>(words[1]), Parse<float>(words[2]), words[3]); break;
                     case "print": return Show(Resolve(words[1]));
+                    case "pause": Engine.Pause(Parse<bool>(words[1])); break;
                     case "quit": Engine.Quit(); return null;
                     default: return "unknown command: " + words[0];
                 }

@@ -25,6 +25,9 @@ namespace Tests
             if (startUp) Run("wait 4");
         }
 
+        /// <summary>Starts the app again on the same data folder.</summary>
+        public static void Restart() => Scene.Build();
+
         /// <summary>Runs Player commands, one a line; fails on an error the command or a script reports.</summary>
         public static string Run(string lines)
         {

@@ -3572,8 +3572,9 @@ public class BeatMachine : MonoBehaviour {
 	}
 
 	public void OpenProject(string[] arr) {
-		while(arrangeSli.maxValue > arr.Length) {
+		while(arrangeSli.maxValue > arr.Length - 1) {
 			patList[(int)arrangeSli.maxValue].Delete();
+			patList.RemoveAt((int)arrangeSli.maxValue);
 			arrangeSli.maxValue--;
 		}
 		ClearAll();

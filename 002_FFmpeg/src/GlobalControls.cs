@@ -392,6 +392,9 @@ public class GlobalControls : MonoBehaviour
 
         // open tempo
         tempoSli.value = float.Parse(lineArr[lineArr.Length - 1]);
+        // The undo history belongs to the song that was replaced.
+        undoStack.Clear();
+        redoStack.Clear();
 
         if (importWindow != null && fileManOpened)
         {
@@ -432,6 +435,8 @@ public class GlobalControls : MonoBehaviour
         PlayerPrefs.SetString("lastSaved", string.Empty);
         fx.ResetAllEffects();
         bm.ClearAll();
+        undoStack.Clear();
+        redoStack.Clear();
         saveInput.text = string.Empty;
         currentProjectName = string.Empty;
     }
