@@ -91,6 +91,13 @@ namespace Player
             onboard.backBut = Control<Button>("Back Button", onboard.transform).gameObject;
             onboard.backBut.SetActive(false);
 
+            GameObject entry = Single<GlobalControls>().f.buttonTemplate;
+            var appear = entry.AddComponent<ObjectAppear>();
+            appear.thisButton = entry.AddComponent<FileBrowser_Button>();
+            appear.someObject = Node("File Panel", entry.transform);
+            appear.someObject.SetActive(false);
+            entry.GetComponent<Button>().onClick.AddListener(appear.Appear);
+
             var videos = Single<videoLoadOnStartup>();
             var learn = Single<videoStartUp>();
             videos.videoTutorials = new List<GameObject>();

@@ -67,5 +67,39 @@ namespace Tests
             App.Run("call Onboard.Next\ncall Onboard.Next\ncall Onboard.Next");
             Assert.Equal("Onboard (inactive)", App.Print("Onboard.gameObject"));
         }
+
+        [Fact]
+        public void BrowserSelectionHighlightsOneEntryAndOffersOkayForFiles()
+        {
+            App.Start();
+            string projects = System.IO.Path.Combine(App.Data, "Projects");
+            System.IO.File.WriteAllText(System.IO.Path.Combine(projects, "song.vbm"), "");
+            System.IO.File.WriteAllText(System.IO.Path.Combine(projects, "take.wav"), "");
+            App.Run("set GlobalControls.fileDrop \"Open Project\"\nset GlobalControls.importDrop 1");
+            const string content = "GlobalControls.f.content";
+            string Color(int i) => App.Print($"{content}.{i}.Image.color");
+            string selected = App.Print(content + ".SelectManager.selected"), unselected = App.Print(content + ".SelectManager.unselected");
+            Assert.Equal("AutoSaved", App.Print(content + ".1.name"));
+
+            App.Run($"call {content}.SelectManager.SetSelected {content}.3.transform");
+            Assert.Equal(selected, Color(3));
+            Assert.Equal("Okay Button", App.Print(content + ".SelectManager.okayButton"));
+            Assert.Equal("1: Choose action | Import sample | Open project", App.Print("GlobalControls.importDrop"));
+            App.Run($"call {content}.SelectManager.SetSelected {content}.2.transform");
+            Assert.Equal("2: Choose action | Import sample | Open project", App.Print("GlobalControls.importDrop"));
+            Assert.Equal(unselected, Color(3));
+            App.Run($"call {content}.SelectManager.SetSelected {content}.2.transform");
+            Assert.Equal(unselected, Color(2));
+            Assert.Equal("Okay Button (inactive)", App.Print(content + ".SelectManager.okayButton"));
+            App.Run($"call {content}.SelectManager.SetSelected {content}.1.transform");
+            Assert.Equal(selected, Color(1));
+            Assert.Equal("Okay Button (inactive)", App.Print(content + ".SelectManager.okayButton"));
+
+            App.Run($"call {content}.3.Button.onClick.Invoke\nwait 0.3");
+            Assert.Equal("File Panel (inactive)", App.Print(content + ".3.ObjectAppear.someObject"));
+            App.Run("wait 0.1");
+            Assert.Equal("File Panel", App.Print(content + ".3.ObjectAppear.someObject"));
+            Assert.Equal("False", App.Print(content + ".3.Button.interactable"));
+        }
     }
 }

@@ -14,6 +14,7 @@ namespace UnityEngine
         internal static readonly List<Behaviour> Behaviours = new List<Behaviour>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<(float at, Action act)> later = new List<(float, Action)>();
+        static readonly HashSet<Object> dying = new HashSet<Object>(ReferenceEqualityComparer.Instance);
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         static bool loading;
         static float fixedAccumulator;
@@ -109,13 +110,13 @@ namespace UnityEngine
 
         internal static void DestroyNow(Object obj)
         {
-            if (obj.destroyed) return;
+            if (obj.destroyed || !dying.Add(obj)) return;
             if (obj is GameObject go)
             {
                 foreach (Transform child in go.transform) DestroyNow(child.gameObject);
                 foreach (Component c in go.components.ToList()) DestroyNow(c);
                 go.transform.parent?.children.Remove(go.transform);
-                go.destroyed = true;
+                go.destroyed = go.transform.destroyed = true;
                 Objects.Remove(go);
             }
             else if (obj is Component c)
@@ -129,6 +130,7 @@ namespace UnityEngine
                 if (c is Behaviour bb) Behaviours.Remove(bb);
             }
             else obj.destroyed = true;
+            dying.Remove(obj);
         }
 
         static IEnumerable<Behaviour> Live() => Behaviours.ToList().Where(b => !b.destroyed && b.enabled && b.awoken && b.gameObject.activeInHierarchy);
