@@ -8,15 +8,16 @@ namespace Player
     {
         static Transform windows, rects;
 
-        /// <summary>A dockable window under the windows panel; its hide and show rects sit apart from it.</summary>
-        public static WindowController Window(string name)
+        /// <summary>A dockable window under the windows panel (a new object, or the given one); its hide and show rects sit apart from it.</summary>
+        public static WindowController Window(string name, GameObject go = null)
         {
             if (windows == null)
             {
                 windows = Node("Windows", canvas).transform;
                 rects = Node("Window Rects", canvas).transform;
             }
-            var w = Node(name, windows).AddComponent<WindowController>();
+            if (go != null) go.transform.SetParent(windows, false);
+            var w = (go ?? Node(name, windows)).AddComponent<WindowController>();
             w.gc = Single<GlobalControls>();
             w.rect = (RectTransform)w.transform;
             w.hide = (RectTransform)Node(name + " Hide", rects).transform;

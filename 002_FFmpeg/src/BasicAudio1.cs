@@ -136,7 +136,7 @@ public class BasicAudio1 : MonoBehaviour, IPointerDownHandler// required interfa
         if (isRecording)
         {
             string clipName = "audioListener";
-            RARE.Instance.StopAudioListenerRecording(clipName + audioListenerRecordNum, ClipLoaded, popUp);
+            RARE.Instance.StopAudioListenerRecording(clipName + numRecordings, ClipLoaded, popUp);
             numRecordings++;
             isRecording = false;
             info.text = "done";
@@ -156,7 +156,7 @@ public class BasicAudio1 : MonoBehaviour, IPointerDownHandler// required interfa
             string clipName = "micRecording";
             // ClipLoaded receives the finished clip, which then joins myClips and the waveform
             // view.
-            RARE.Instance.StopMicRecording(clipName + micRecordNum, ClipLoaded, popUp);
+            RARE.Instance.StopMicRecording(clipName + numRecordings, ClipLoaded, popUp);
             numRecordings++;
             rec.text = "Record";
             isRecording = false;
@@ -175,7 +175,7 @@ public class BasicAudio1 : MonoBehaviour, IPointerDownHandler// required interfa
     public void ExportToWavFile()
     {
         string clipName = "exportClip";
-        RARE.Instance.ExportClip(clipName + exportClipRecordNum, playback.clip, ClipLoaded, popUp);
+        RARE.Instance.ExportClip(clipName + numRecordings, playback.clip, ClipLoaded, popUp);
         numRecordings++;
         isRecording = false;
         info.text = "export done";
@@ -222,7 +222,7 @@ public class BasicAudio1 : MonoBehaviour, IPointerDownHandler// required interfa
         if (val > 0 && firsttime == true)
         {
             playback.clip = myClips[val - 1];
-            waver.okStart(myClips[val]);
+            waver.okStart(myClips[val - 1]);
         }
         else
         {
