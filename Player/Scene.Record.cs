@@ -58,8 +58,8 @@ namespace Player
 
             var ba = Single<BasicAudio1>();
             Transform b = ba.transform;
-            ba.waver = Single<WaveFormTest>();
             ba.editor = Single<editmanager>();
+            ba.waver = Single<WaveFormTest>(ba.editor.transform);
             // The editor's playhead follows the source on its own object.
             ba.editor.gameObject.AddComponent<AudioSource>();
             ba.jungleLoop = Node("Example Loop", b).AddComponent<AudioSource>();
