@@ -68,8 +68,8 @@ namespace Player
         static object Step(object cur, string seg)
         {
             bool isIndex = int.TryParse(seg, out int i);
-            if (isIndex && cur is IList list) return list[i];
             if (isIndex && cur is Array arr && arr.Rank == 2) return Enumerable.Range(0, arr.GetLength(1)).Select(j => arr.GetValue(i, j)).ToList();
+            if (isIndex && cur is IList list) return list[i];
             GameObject go = cur as GameObject ?? (cur as Component)?.gameObject;
             if (isIndex && go != null) return go.transform.GetChild(i).gameObject;
             Type type = go != null ? FindType(seg) : null;

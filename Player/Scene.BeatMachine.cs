@@ -25,12 +25,18 @@ namespace Player
                 bm.row[i] = Node("Row " + i, t);
                 for (int j = 0; j < 16; j++)
                 {
-                    var cell = Control<Toggle>("Cell " + j, bm.row[i].transform);
-                    var tog = cell.gameObject.AddComponent<BM_Tog>();
+                    // BM_Tog sits above the Toggle, so on release its OnPointerClick runs before the Toggle flips.
+                    GameObject cell = Node("Cell " + j, bm.row[i].transform);
+                    cell.AddComponent<Image>();
+                    var tog = cell.AddComponent<BM_Tog>();
                     tog.i = i;
                     tog.main = bm;
+                    cell.AddComponent<Toggle>().graphic = Node("Background", cell.transform).AddComponent<Image>();
                 }
                 bm.rowSel[i] = Control<Toggle>("Row Select " + i, t);
+                // A row's tap is recorded after the toggle flips, as UR_RowOnOff expects.
+                int r = i;
+                Release[bm.rowSel[i]] = () => bm.RowOnOff(r);
                 bm.rowText[i] = Control<Text>("Row Text " + i, t);
             }
             string[] names = { "kickImg", "snareImg", "hatImg", "tomImg", "clapImg", "percImg", "synthImg", "toneImg", "vocalImg", "cymbalImg", "otherImg", "userImg", "errorImg" };
@@ -38,7 +44,7 @@ namespace Player
 
             bm.tempoSli = gc.tempoSli = Slider("Tempo", t, 60, 200, 120, true);
             bm.levelSli = Slider("Level", t, 0, 1, 1);
-            bm.pitchSli = Slider("Pitch", t, -12, 12, 0, true);
+            bm.pitchSli = Slider("Pitch", t, -24, 24, 0, true);
             bm.nudgeSli = Slider("Nudge", t, -0.05f, 0.05f, 0);
             bm.panSli = Slider("Pan", t, -1, 1, 0);
             bm.rollSli = Slider("Roll", t, 1, 8, 1, true);
@@ -55,6 +61,15 @@ namespace Player
             bm.rollSpeedTogs[1].isOn = true;
             bm.augmentation = Control<Toggle>("Augmentation", t);
 
+            bm.sampButton = Control<Button>("Sample Button", t).gameObject;
+            Node("Sample Image", bm.sampButton.transform).AddComponent<Image>().transform.SetAsFirstSibling();
+            Wire(bm.sampButton.GetComponent<Button>(), bm, "PlaySample");
+            bm.loadSoundTog = Control<Toggle>("Load Sound", t);
+            Node("Checkmark", bm.loadSoundTog.graphic.transform).AddComponent<Image>();
+            bm.playOnBut = Control<Button>("Play On", t);
+            bm.playOnBut.GetComponentInChildren<Text>().text = "Off";
+            Wire(bm.playOnBut, bm, "PlayOn");
+
             Wire(bm.tempoSli, bm, "Tempo");
             Wire(bm.levelSli, bm, "SliderLevel");
             Wire(bm.pitchSli, bm, "SliderPitch");
@@ -68,7 +83,10 @@ namespace Player
             Wire(bm.tuningDrop, bm, "TuningDropdown", "PU_TuningDropDown");
             Wire(bm.scaleDrop, bm, "ScaleDropdown", "PU_TuningDropDown");
             Wire(bm.genreDrop, bm, "GenreDrop");
-            Wire(bm.byPack = Control<Toggle>("By Pack", t), bm, "ByPackOrType", "PU_byPackOrType");
+            // The pack view is on when the scene loads; start-up switches it to the sample types.
+            bm.byPack = Control<Toggle>("By Pack", t);
+            bm.byPack.isOn = true;
+            Wire(bm.byPack, bm, "ByPackOrType", "PU_byPackOrType");
             Wire(bm.beatMachDrop = Control<Dropdown>("Pack", t), bm, "PackChoiceDropdown", "PU_PackChoiceDropDown");
             Wire(bm.rollSpeedTogs[0], bm, "RollSpeedPoint5");
             Wire(bm.rollSpeedTogs[1], bm, "RollSpeed1");

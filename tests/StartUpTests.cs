@@ -16,7 +16,7 @@ namespace Tests
 
             foreach (string dir in new[] { "Sample Packs/User Pack", "Recordings", "Projects/AutoSaved", "GenData" })
                 Assert.True(Directory.Exists(Path.Combine(App.Data, dir)), dir);
-            Assert.Equal("0: Default Pack | Mine | User Pack", App.Print("BeatMachine.beatMachDrop"));
+            Assert.Equal("Default Pack, Mine, User Pack", App.Print("Files.packs"));
             Assert.Contains("my kick", App.Print("Files.kicks"));
             Assert.Contains("Kick 1", App.Print("Files.kicks"));
             Assert.Equal(Directory.GetFiles(Path.Combine("Resources", "Genres")).Length, Directory.GetFiles(Path.Combine(App.Data, "GenData")).Length);

@@ -2475,7 +2475,9 @@ public class BeatMachine : MonoBehaviour {
 			}
 		}
 		// Mute toggles, so the same row list serves as both undo and redo.
-		gc.UndoPush(UR_Mute, string.Join(",", temp.ToArray()), string.Join(",", temp.ToArray()));
+		if(temp.Count > 0) {
+			gc.UndoPush(UR_Mute, string.Join(",", temp.ToArray()), string.Join(",", temp.ToArray()));
+		}
 	}
 
 	public bool IsAnyRowSelected() {
@@ -2501,6 +2503,7 @@ public class BeatMachine : MonoBehaviour {
 			
 			for(int i = 0; i < rowSel.Length; i++) {
 				if(rowSel[i].isOn) {
+					if(mute[i]) temp.Add(i + "");
 					mute[i] = false;
 					if(patList[p].shift[i] > .98f) {
 						patList[p].shift[i] = .5f;
@@ -3044,7 +3047,9 @@ public class BeatMachine : MonoBehaviour {
 				}
 			}
 		}
-		gc.UndoPush(UR_SelectNone, string.Join(",", notesTurnedOff.ToArray()), "none");
+		if(notesTurnedOff.Count > 0) {
+			gc.UndoPush(UR_SelectNone, string.Join(",", notesTurnedOff.ToArray()), "none");
+		}
 	}
 
 	public void UR_SelectNone(string arg) {

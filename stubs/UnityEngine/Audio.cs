@@ -130,7 +130,9 @@ namespace UnityEngine
         double pausedPos;
 
         public AudioClip clip;
-        public float volume = 1f;
+        float vol = 1f;
+        /// <summary>Clamped to 0..1, as the engine does.</summary>
+        public float volume { get => vol; set => vol = Math.Max(0f, Math.Min(1f, value)); }
         public float pitch = 1f;
         public float panStereo;
         public bool loop;
