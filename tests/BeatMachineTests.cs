@@ -14,6 +14,8 @@ namespace Tests
         static string Tap(int i, int j, bool on = true) => $"call BeatMachine.row.{i}.{j}.BM_Tog.OnPointerDown\n"
             + $"call BeatMachine.row.{i}.{j}.BM_Tog.OnPointerClick\nset BeatMachine.row.{i}.{j}.Toggle {on}";
 
+        static string Cell(int i, int j) => App.Print($"BeatMachine.row.{i}.{j}.Toggle");
+
         static string Note(int i, int j, int pattern = 0) => App.Print($"BeatMachine.patList.{pattern}.noteArr.{i}.{j}.active");
 
         /// <summary>Where the output rises out of silence, in seconds from the capture's start.</summary>
@@ -68,7 +70,7 @@ namespace Tests
             App.Start();
             App.Run("set BeatMachine.createModeTog true\n" + Tap(0, 3));
             Assert.Equal("True", Note(0, 3));
-            Assert.Equal("False", App.Print("BeatMachine.row.0.3.Toggle"));
+            Assert.Equal("False", Cell(0, 3));
             Assert.Equal("Kick", App.Print("BeatMachine.row.0.3.0.Image.sprite"));
             App.Run(Tap(0, 3));
             Assert.Equal("False", Note(0, 3));
@@ -82,7 +84,7 @@ namespace Tests
             // Outside create mode a tap on an empty cell makes a note too, selected, as one step to undo.
             App.Run("set BeatMachine.createModeTog false\n" + Tap(1, 5));
             Assert.Equal("True", Note(1, 5));
-            Assert.Equal("True", App.Print("BeatMachine.row.1.5.Toggle"));
+            Assert.Equal("True", Cell(1, 5));
             App.Run("call BeatMachine.DeleteNotes");
             Assert.Equal("False", Note(1, 5));
             App.Run("call GlobalControls.Undo\ncall GlobalControls.Undo");
@@ -107,21 +109,21 @@ namespace Tests
             Assert.Equal("2", App.Print("GlobalControls.undoStack.Count"));
 
             App.Run(Tap(0, 4));
-            Assert.Equal("True", App.Print("BeatMachine.row.0.4.Toggle"));
+            Assert.Equal("True", Cell(0, 4));
             App.Run(Tap(0, 4, false) + "\ncall GlobalControls.Undo");
-            Assert.Equal("True", App.Print("BeatMachine.row.0.4.Toggle"));
+            Assert.Equal("True", Cell(0, 4));
             App.Run("call GlobalControls.Undo");
-            Assert.Equal("False", App.Print("BeatMachine.row.0.4.Toggle"));
+            Assert.Equal("False", Cell(0, 4));
             App.Run("call GlobalControls.Redo");
-            Assert.Equal("True", App.Print("BeatMachine.row.0.4.Toggle"));
+            Assert.Equal("True", Cell(0, 4));
 
             App.Run("set BeatMachine.rowSel.0 true\ncall BeatMachine.SelectNone\ncall BeatMachine.SelectActive");
-            Assert.Equal("True, False, False, False, True", string.Join(", ", Enumerable.Range(0, 5).Select(j => App.Print($"BeatMachine.row.0.{j}.Toggle"))));
+            Assert.Equal("True, False, False, False, True", string.Join(", ", Enumerable.Range(0, 5).Select(j => Cell(0, j))));
             App.Run("call BeatMachine.SelectNone\ncall GlobalControls.Undo");
-            Assert.Equal("True", App.Print("BeatMachine.row.0.0.Toggle"));
+            Assert.Equal("True", Cell(0, 0));
             App.Run("call GlobalControls.Redo\ncall BeatMachine.SelectSteps 2");
-            Assert.Equal("True", App.Print("BeatMachine.row.0.6.Toggle"));
-            Assert.Equal("False", App.Print("BeatMachine.row.0.4.Toggle"));
+            Assert.Equal("True", Cell(0, 6));
+            Assert.Equal("False", Cell(0, 4));
             App.Run("set BeatMachine.rowSel.0 false\ncall GlobalControls.Undo");
             Assert.Equal("True", App.Print("BeatMachine.rowSel.0"));
             App.Run("call GlobalControls.Redo");
