@@ -5,7 +5,7 @@ namespace Player
 {
     public static partial class Scene
     {
-        /// <summary>Pattern generation: the type choice, the generate, modify and train buttons, the train question, the upgrade message and the sync text.</summary>
+        /// <summary>Pattern generation: the type choice, the generate, modify and train buttons, the train question and the upgrade message.</summary>
         static partial void BuildGeneration()
         {
             var bm = Single<BeatMachine>();
@@ -29,10 +29,6 @@ namespace Player
             Wire(Control<Button>("Yes", msg.trainingBarrier.transform), msg, "TrainBarrierAction");
             Wire(Control<Button>("No", msg.trainingBarrier.transform), msg, "TrainBarrierClose");
             msg.trainingBarrier.SetActive(false);
-
-            var f = Single<Files>();
-            f.syncText = Control<Text>("Sync Text", f.transform).gameObject;
-            f.syncText.SetActive(false);
         }
     }
 }

@@ -41,19 +41,11 @@ namespace Player
             rec.micButton = mic.gameObject;
             rec.playButtonText = play.GetComponentInChildren<Text>();
             Wire(Slider("Output Volume", t, 0, 1, 1), rec, "OutputVolumeChange");
-            if (!gc.f) gc.f = Control<FileBrowser_Core>("File Browser", canvas);
             rec.fileBrowser = gc.f.gameObject.AddComponent<FileBrowser_UI>();
             rec.fileBrowser.core = gc.f;
 
             rec.importPanel = Node("Import Panel", t).transform;
             rec.importFileName = Control<InputField>("Import Name", rec.importPanel);
-            // A pack reload (after an import) redraws the beat machine's sample button.
-            var bm = Single<BeatMachine>();
-            if (!bm.sampButton)
-            {
-                bm.sampButton = Control<Button>("Sample Button", bm.transform).gameObject;
-                Node("Sample Image", bm.sampButton.transform).AddComponent<Image>().transform.SetAsFirstSibling();
-            }
             rec.importType = Dropdown("Import Type", rec.importPanel, "User", "Kick", "Snare", "Hat", "Tom", "Clap", "Perc", "Synth", "Tone", "Vocal", "Cymbal", "Other");
 
             var ba = Single<BasicAudio1>();

@@ -47,44 +47,10 @@ namespace Player
             store.thankYouWindow = StoreWindow("Thank You Window", t, store, "CloseThankYouWindow");
             store.thankYou = Control<Text>("Thank You Text", store.thankYouWindow.transform);
 
-            // The train button is the beat machine's; the store shows it to trainers. These objects and the
-            // message panels are made here unless another part of the scene has made them.
-            if (!bm.trainButton)
-            {
-                var train = Control<Button>("Train", bm.transform);
-                Wire(train, bm, "CheckTrain");
-                bm.trainButton = train.gameObject;
-            }
+            // The train button is the beat machine's; the store shows it to trainers.
             store.trainButton = bm.trainButton;
             store.trainButton.SetActive(false);
-            if (!bm.sampButton)
-            {
-                bm.sampButton = Control<Button>("Sample Button", bm.transform).gameObject;
-                Node("Sample Image", bm.sampButton.transform).AddComponent<Image>().transform.SetAsFirstSibling();
-            }
-            var f = Single<Files>();
-            if (!f.syncText)
-            {
-                f.syncText = Control<Text>("Sync Text", f.transform).gameObject;
-                f.syncText.SetActive(false);
-            }
 
-            if (!msg.background)
-            {
-                msg.background = Control<Image>("Message Background", msg.transform);
-                msg.background.enabled = false;
-            }
-            if (!msg.genUpgrade)
-            {
-                msg.genUpgrade = StoreWindow("Generation Upgrade", msg.transform, msg, "GenUpgradeClose");
-                StoreButton("Get Upgrade", msg.genUpgrade.transform, msg, "GenUpgradeGetUpgrade");
-            }
-            if (!msg.trainingBarrier)
-            {
-                msg.trainingBarrier = StoreWindow("Training Barrier", msg.transform, msg, "TrainBarrierClose");
-                msg.trainText = Control<Text>("Train Text", msg.trainingBarrier.transform);
-                StoreButton("Yes", msg.trainingBarrier.transform, msg, "TrainBarrierAction");
-            }
             msg.getEverything = StoreWindow("Get Everything", msg.transform, msg, "GetEverythingClose");
             StoreButton("Buy Everything", msg.getEverything.transform, store, "BuyEverything");
         }
