@@ -22,6 +22,8 @@ namespace Player
         static readonly Dictionary<Type, Component> single = new Dictionary<Type, Component>();
         /// <summary>What a slider's release (pointer up) calls, after `set` moves it.</summary>
         public static readonly Dictionary<Object, Action> Release = new Dictionary<Object, Action>();
+        /// <summary>Fields the scene leaves empty for the code to set as it runs ("Type.field"); Fill skips them.</summary>
+        static readonly HashSet<string> Unset = new HashSet<string>();
         static Transform canvas;
 
         public static readonly string[] SpriteNames = { "Kick", "Snare", "Hat", "Tom", "Clap", "Perc", "Synth", "Tone", "Vocal", "Cymbal", "Other", "User", "Error" };
@@ -154,6 +156,7 @@ namespace Player
             for (Type t = c.GetType(); t != null && t.Assembly == c.GetType().Assembly; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
                 {
+                    if (Unset.Contains(t.Name + "." + f.Name)) continue;
                     object v = f.GetValue(c);
                     Type ft = f.FieldType;
                     if (v is Object o ? o : v != null)

@@ -68,7 +68,7 @@ public class ChannelManager : MonoBehaviour
 
                 // A clip ahead waits validator / frequency seconds: 22050 samples at 44100 Hz is
                 // 0.5 s. A clip already started within twice its startOffset is sought forward by
-                // that distance; clips further back are left alone.
+                // that distance and started there; clips further back are left alone.
                 if (validator > 0)
                 {
                     double actualorderPlaytime = (double)((double)validator / (double)edit.GetComponent<AudioSource>().clip.frequency);
@@ -80,6 +80,7 @@ public class ChannelManager : MonoBehaviour
                 else if (validator <= 0 && validator > -(clip.GetComponent<ClipData>().startOffset * 2))
                 {
                     clip.GetComponent<AudioSource>().timeSamples = Mathf.Abs(validator);
+                    clip.GetComponent<AudioSource>().Play();
                 }
 
             }
@@ -98,7 +99,12 @@ public class ChannelManager : MonoBehaviour
 
         }
 
-        edit.GetComponent<AudioSource>().Play();
+        // The four tracks share the sequence's source: the first starts it, as a second Play would
+        // start it again from 0.
+        if (!edit.GetComponent<AudioSource>().isPlaying)
+        {
+            edit.GetComponent<AudioSource>().Play();
+        }
         Time.timeScale = 1;
         // Both lists are emptied so the next call starts from nothing.
         clipinQuene.Clear();

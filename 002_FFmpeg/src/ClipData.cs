@@ -132,6 +132,10 @@ public class ClipData : MonoBehaviour, IBeginDragHandler, IEndDragHandler
         // Runs once so that frontSamples and endSamples hold valid values before any neighbour
         // reads them.
         sliderChange();
+        // Where the clip starts from, for the undo of its first move. A clip still lifted from the
+        // waveform has channel 0.
+        prevMoveValue = (int)clipslide.value;
+        prevMoveChannel = channelNum;
 
     }
 

@@ -55,7 +55,7 @@ public class MediaDropDownManager : MonoBehaviour
             wavering.okStart(projectClips[droper.value - 1]);
 
         }
-        else
+        else if (droper.value > 0)
         {
             playback.clip = projectClips[droper.value - 1];
             wavering.okStart(projectClips[droper.value - 1]);

@@ -350,7 +350,7 @@ public class editmanager : MonoBehaviour {
             playbackTouch = true;
 
             dickpick.transform.SetParent(channel1Mang.transform);
-            gameObject.transform.localPosition = new Vector3(0,channel1Mang.transform.localPosition.y - 50,0);
+            dickpick.transform.localPosition = new Vector3(0,channel1Mang.transform.localPosition.y - 50,0);
 
             dickpick.GetComponent<ClipData>().isReleased = false;
             dickpick.GetComponent<ClipData>().Start();
@@ -369,7 +369,7 @@ public class editmanager : MonoBehaviour {
             playbackTouch = true;
 
             dickpick.transform.SetParent(channel2Mang.transform);
-            gameObject.transform.localPosition = new Vector3(0, channel2Mang.transform.localPosition.y + 25, 0);
+            dickpick.transform.localPosition = new Vector3(0, channel2Mang.transform.localPosition.y + 25, 0);
 
             dickpick.GetComponent<ClipData>().isReleased = false;
             dickpick.GetComponent<ClipData>().Start();
@@ -384,7 +384,7 @@ public class editmanager : MonoBehaviour {
             playbackTouch = true;
 
             dickpick.transform.SetParent(channel3Mang.transform);
-            gameObject.transform.localPosition = new Vector3(0, channel3Mang.transform.localPosition.y + 100, 0);
+            dickpick.transform.localPosition = new Vector3(0, channel3Mang.transform.localPosition.y + 100, 0);
 
             dickpick.GetComponent<ClipData>().isReleased = false;
             dickpick.GetComponent<ClipData>().Start();
@@ -399,7 +399,7 @@ public class editmanager : MonoBehaviour {
             playbackTouch = true;
 
             dickpick.transform.SetParent(channel4Mang.transform);
-            gameObject.transform.localPosition = new Vector3(0, channel4Mang.transform.localPosition.y + 175, 0);
+            dickpick.transform.localPosition = new Vector3(0, channel4Mang.transform.localPosition.y + 175, 0);
 
             dickpick.GetComponent<ClipData>().isReleased = false;
             dickpick.GetComponent<ClipData>().Start();
@@ -750,9 +750,8 @@ public class editmanager : MonoBehaviour {
             clip.transform.localScale = new Vector3(1, 1, 1);
             clip.transform.GetChild(1).transform.GetChild(0).GetComponent<RectTransform>().sizeDelta = new Vector2(selClip.transform.GetChild(1).transform.GetChild(0).GetComponent<RectTransform>().sizeDelta.x, selClip.transform.GetChild(1).transform.GetChild(0).GetComponent<RectTransform>().sizeDelta.y);
             clip.transform.GetChild(1).transform.GetChild(0).GetComponent<RawImage>().texture = selClip.transform.GetChild(1).transform.GetChild(0).GetComponent<RawImage>().texture;
-            // Here maxValue is the copied clip's sample count. Track 1 uses the source slider's
-            // maxValue instead.
-            clip.GetComponent<Slider>().maxValue = selClip.GetComponent<AudioSource>().clip.samples;
+            // The track's range is the copied clip's: the sequence length in samples.
+            clip.GetComponent<Slider>().maxValue = selClip.GetComponent<Slider>().maxValue;
             clip.GetComponent<AudioSource>().clip = selClip.GetComponent<AudioSource>().clip;
             clip.GetComponent<ClipData>().startOffset = selClip.GetComponent<ClipData>().startOffset;
             clip.GetComponent<Slider>().value = 0;
@@ -779,7 +778,7 @@ public class editmanager : MonoBehaviour {
             clip.transform.localScale = new Vector3(1, 1, 1);
             clip.transform.GetChild(1).transform.GetChild(0).GetComponent<RectTransform>().sizeDelta = new Vector2(selClip.transform.GetChild(1).transform.GetChild(0).GetComponent<RectTransform>().sizeDelta.x, 0);
             clip.transform.GetChild(1).transform.GetChild(0).GetComponent<RawImage>().texture = selClip.transform.GetChild(1).transform.GetChild(0).GetComponent<RawImage>().texture;
-            clip.GetComponent<Slider>().maxValue = selClip.GetComponent<AudioSource>().clip.samples;
+            clip.GetComponent<Slider>().maxValue = selClip.GetComponent<Slider>().maxValue;
             clip.GetComponent<AudioSource>().clip = selClip.GetComponent<AudioSource>().clip;
             clip.GetComponent<ClipData>().startOffset = selClip.GetComponent<ClipData>().startOffset;
             clip.GetComponent<Slider>().value = 0;
@@ -805,7 +804,7 @@ public class editmanager : MonoBehaviour {
             clip.transform.localScale = new Vector3(1, 1, 1);
             clip.transform.GetChild(1).transform.GetChild(0).GetComponent<RectTransform>().sizeDelta = new Vector2(selClip.transform.GetChild(1).transform.GetChild(0).GetComponent<RectTransform>().sizeDelta.x, selClip.transform.GetChild(1).transform.GetChild(0).GetComponent<RectTransform>().sizeDelta.y);
             clip.transform.GetChild(1).transform.GetChild(0).GetComponent<RawImage>().texture = selClip.transform.GetChild(1).transform.GetChild(0).GetComponent<RawImage>().texture;
-            clip.GetComponent<Slider>().maxValue = selClip.GetComponent<AudioSource>().clip.samples;
+            clip.GetComponent<Slider>().maxValue = selClip.GetComponent<Slider>().maxValue;
             clip.GetComponent<AudioSource>().clip = selClip.GetComponent<AudioSource>().clip;
             clip.GetComponent<ClipData>().startOffset = selClip.GetComponent<ClipData>().startOffset;
             clip.GetComponent<Slider>().value = 0;
@@ -829,7 +828,7 @@ public class editmanager : MonoBehaviour {
             clip.transform.localScale = new Vector3(1, 1, 1);
             clip.transform.GetChild(1).transform.GetChild(0).GetComponent<RectTransform>().sizeDelta = new Vector2(selClip.transform.GetChild(1).transform.GetChild(0).GetComponent<RectTransform>().sizeDelta.x, selClip.transform.GetChild(1).transform.GetChild(0).GetComponent<RectTransform>().sizeDelta.y);
             clip.transform.GetChild(1).transform.GetChild(0).GetComponent<RawImage>().texture = selClip.transform.GetChild(1).transform.GetChild(0).GetComponent<RawImage>().texture;
-            clip.GetComponent<Slider>().maxValue = selClip.GetComponent<AudioSource>().clip.samples;
+            clip.GetComponent<Slider>().maxValue = selClip.GetComponent<Slider>().maxValue;
             clip.GetComponent<AudioSource>().clip = selClip.GetComponent<AudioSource>().clip;
             clip.GetComponent<ClipData>().startOffset = selClip.GetComponent<ClipData>().startOffset;
             clip.GetComponent<Slider>().value = 0;

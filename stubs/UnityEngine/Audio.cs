@@ -152,7 +152,7 @@ namespace UnityEngine
 
         public int timeSamples
         {
-            get => main != null ? (int)Math.Max(0, main.pos) : paused ? (int)pausedPos : 0;
+            get => main != null ? (int)Math.Max(0, main.pos) : (int)pausedPos;
             set
             {
                 if (main != null) main.pos = value;
@@ -165,10 +165,10 @@ namespace UnityEngine
         public void Play()
         {
             if (clip == null) return;
-            double pos = paused ? pausedPos : (pitch < 0 ? clip.samples - 1 : 0);
+            double pos = paused || (main == null && pausedPos != 0) ? pausedPos : (pitch < 0 ? clip.samples - 1 : 0);
             if (main != null && !paused) pos = pitch < 0 ? clip.samples - 1 : 0;
             main = new Voice { clip = clip, pos = pos, start = Now };
-            paused = false;
+            paused = false; pausedPos = 0;
             if (!playing.Contains(this)) playing.Add(this);
         }
 

@@ -113,7 +113,7 @@ namespace UnityEngine
             if (obj is GameObject go)
             {
                 foreach (Transform child in go.transform) DestroyNow(child.gameObject);
-                foreach (Component c in go.components.ToList()) DestroyNow(c);
+                foreach (Component c in go.components.ToList()) if (c is Transform) c.destroyed = true; else DestroyNow(c);
                 go.transform.parent?.children.Remove(go.transform);
                 go.destroyed = true;
                 Objects.Remove(go);

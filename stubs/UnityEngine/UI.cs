@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.Events
@@ -15,7 +16,15 @@ namespace UnityEngine.Events
         internal abstract UnityEventBase CopyFor(Dictionary<Object, Object> map);
         /// <summary>A listener whose target was copied now calls the copy.</summary>
         protected static D Rebind<D>(D d, Dictionary<Object, Object> map) where D : Delegate
-            => d.Target is Object o && map.TryGetValue(o, out Object to) ? (D)Delegate.CreateDelegate(typeof(D), to, d.Method) : d;
+        {
+            if (d.Target is Object o) return map.TryGetValue(o, out Object to) ? (D)Delegate.CreateDelegate(typeof(D), to, d.Method) : d;
+            // A listener that holds its target (a handler called by name) calls the copy's handler too.
+            FieldInfo[] fields = d.Target?.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) ?? new FieldInfo[0];
+            if (!fields.Any(f => f.GetValue(d.Target) is Object fo && map.ContainsKey(fo))) return d;
+            object copy = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(d.Target, null);
+            foreach (FieldInfo f in fields) if (f.GetValue(d.Target) is Object fo && map.TryGetValue(fo, out Object to)) f.SetValue(copy, to);
+            return (D)Delegate.CreateDelegate(typeof(D), copy, d.Method);
+        }
     }
 
     public class UnityEvent : UnityEventBase
