@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -16,6 +17,7 @@ namespace Player
             Transform t = ed.transform;
             ed.tag = "edit";
             ed.gameObject.AddComponent<AudioSource>();
+            // The last made, selected and copied clips are the editor's own, empty in the scene.
             Unset.UnionWith(new[] { "editmanager.clip", "editmanager.copyClip", "editmanager.lastSelClip" });
 
             ed.NewSequenceManager = Node("New Sequence", t);
@@ -65,7 +67,6 @@ namespace Player
             Wire(Control<Button>("Undo", t), undo, "Undo");
 
             var wave = Single<WaveFormTest>(t);
-            wave.transform.localPosition = new Vector3(500, 600, 0);
             wave.playback = Slider("Clip Position", wave.transform, 0, 1, 0);
             wave.image = Control<RawImage>("Waveform", wave.transform);
             ed.waver = wave;
@@ -78,8 +79,9 @@ namespace Player
             var media = Single<MediaDropDownManager>(t);
             media.droper = Dropdown("Project Media", media.transform, "Media");
             Wire(media.droper, media, "DropdownChanged");
-            media.projectClips = new System.Collections.Generic.List<AudioClip>();
+            media.projectClips = new List<AudioClip>();
             media.playback = ed.auder;
+            // The waveform's press area, built with the recording screen; Fill hands it this editor and waveform.
             Single<BasicAudio1>();
 
             var rec = Single<Record>();
