@@ -52,8 +52,6 @@ namespace Player
             Transform b = ba.transform;
             ba.editor = Single<editmanager>();
             ba.waver = Single<WaveFormTest>(ba.editor.transform);
-            // The editor's playhead follows the source on its own object.
-            ba.editor.gameObject.AddComponent<AudioSource>();
             ba.jungleLoop = Node("Example Loop", b).AddComponent<AudioSource>();
             ba.jungleLoop.playOnAwake = false;
             ba.jungleLoop.loop = true;

@@ -167,8 +167,8 @@ namespace UnityEngine
         public void Play()
         {
             if (clip == null) return;
-            double pos = paused || pausedPos > 0 ? pausedPos : (pitch < 0 ? clip.samples - 1 : 0);
-            if (main != null && !paused) pos = pitch < 0 ? clip.samples - 1 : 0;
+            // A paused source, or a stopped one whose position was set, goes on from there; else from the start.
+            double pos = main == null && (paused || pausedPos > 0) ? pausedPos : (pitch < 0 ? clip.samples - 1 : 0);
             main = new Voice { clip = clip, pos = pos, start = Now };
             paused = false; pausedPos = 0;
             if (!playing.Contains(this)) playing.Add(this);
