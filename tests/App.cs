@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Player;
 using UnityEngine;
 using Xunit;
@@ -44,6 +46,20 @@ namespace Tests
             }
             Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
             return output;
+        }
+
+        /// <summary>Where sound rises above the level after at least `quiet` seconds below it, in seconds from the start.</summary>
+        public static List<double> Onsets(float[] data, int channels, int frequency, float level, double quiet)
+        {
+            var found = new List<double>();
+            int still = int.MaxValue / 2;
+            for (int k = 0; k < data.Length / channels; k++, still++)
+                if (Enumerable.Range(0, channels).Any(c => Math.Abs(data[k * channels + c]) > level))
+                {
+                    if (still > quiet * frequency) found.Add((double)k / frequency);
+                    still = 0;
+                }
+            return found;
         }
 
         public static string Print(string path) => Commands.Show(Commands.Resolve(path));

@@ -19,18 +19,7 @@ namespace Tests
         static string Note(int i, int j, int pattern = 0) => App.Print($"BeatMachine.patList.{pattern}.noteArr.{i}.{j}.active");
 
         /// <summary>Where the output rises out of silence, in seconds from the capture's start.</summary>
-        static List<double> Onsets(float[] mix)
-        {
-            var found = new List<double>();
-            int quiet = 0;
-            for (int k = 0; k < mix.Length / 2; k++)
-            {
-                float a = Math.Max(Math.Abs(mix[2 * k]), Math.Abs(mix[2 * k + 1]));
-                if (a > 0.02f && quiet > 441) found.Add(k / 44100.0);
-                quiet = a > 0.02f ? 0 : quiet + 1;
-            }
-            return found;
-        }
+        static List<double> Onsets(float[] mix) => App.Onsets(mix, 2, 44100, 0.02f, 0.01);
 
         [Fact]
         public void ABeatMadeOnTheGridSoundsAtItsStepsWithSwingNudgeRollsPanAndLength()

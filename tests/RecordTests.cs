@@ -21,19 +21,7 @@ namespace Tests
         }
 
         /// <summary>The times (s) where sound starts after at least 0.1 s of quiet.</summary>
-        static List<double> Onsets(AudioClip c)
-        {
-            var onsets = new List<double>();
-            float[] data = Data(c);
-            int quiet = c.frequency;
-            for (int f = 0; f < c.samples; f++, quiet++)
-                if (Math.Abs(data[f * c.channels]) > 0.05f)
-                {
-                    if (quiet > c.frequency / 10) onsets.Add(Math.Round((double)f / c.frequency, 2));
-                    quiet = 0;
-                }
-            return onsets;
-        }
+        static List<double> Onsets(AudioClip c) => App.Onsets(Data(c), c.channels, c.frequency, 0.05f, 0.1).Select(t => Math.Round(t, 2)).ToList();
 
         static void MicRecording(double seconds) => App.Run("call Record.MicStartStop\nwait " + seconds + "\ncall Record.MicStartStop\nwait 0.1");
 
