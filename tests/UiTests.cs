@@ -27,6 +27,14 @@ namespace Tests
             Assert.Equal("Import Window", App.Print("GlobalControls.activeWindow"));
             Assert.Equal("False", App.Print(save + ".active"));
             Assert.Equal("(0.0, -2000.0, 0.0)", App.Print(save + ".transform.position"));
+
+            const string w3d = "GlobalControls.importWindow3D";
+            App.Run($"call {w3d}.DockButton\nwait 1\ncall {w3d}.TitleBarDown");
+            Assert.Equal("Main Camera", App.Print(w3d + ".transform.parent"));
+            App.Run($"call {w3d}.TitleBarUp\ncall {w3d}.DockButton\nwait 1");
+            Assert.Equal("Work Area", App.Print(w3d + ".transform.parent"));
+            Assert.Equal("(0.0, -20.0, 0.0)", App.Print(w3d + ".transform.position"));
+            Assert.Equal("False", App.Print(w3d + ".IsFront"));
         }
 
         [Fact]
