@@ -27,6 +27,7 @@ namespace Player
             w.speedHideScale = w.speedShowScale = 20;
             w.speedHidePosition = w.speedShowPosition = 20000;
             w.timeOut = 100;
+            w.helpInfo = Node(name + " Help", w.transform);
             return w;
         }
     }

@@ -22,6 +22,8 @@ namespace Player
                 w.speedHideScale = w.speedShowScale = 5;
                 w.speedHidePosition = w.speedShowPosition = 50;
                 w.timeOut = 100;
+                w.helpInfo = Node(name + " Help", w.transform);
+                w.helpInfo.SetActive(false);
             }
         }
     }

@@ -36,7 +36,7 @@ namespace Player
             System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
             System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
             Engine.Reset();
-            single.Clear(); Release.Clear(); windows = null;
+            single.Clear(); Release.Clear(); Unset.Clear(); windows = null;
             Engine.BeginScene();
             GameObject cam = Node("Main Camera", null);
             Camera.main = cam.AddComponent<Camera>();

@@ -100,7 +100,7 @@ namespace Tests
         public void NewProjectSavesFirstOrClears()
         {
             App.Start();
-            App.Run(Kick + "\nset GlobalControls.fileDrop \"New Project\"\nwait 1\ncall GlobalControls.newProjectDialog.0.Button.onClick.Invoke\nwait 1");
+            App.Run(Kick + "\nset GlobalControls.fileDrop \"New Project\"\nwait 1\ncall GlobalControls.newProjectDialog.1.Button.onClick.Invoke\nwait 1");
             Assert.Equal("True", App.Print("GlobalControls.saveWindow.WindowController.active"));
             Assert.Contains("Kick 1", App.Print("BeatMachine.Pattern2String"));
             SaveAs("first");
@@ -109,7 +109,7 @@ namespace Tests
             Assert.Equal("", LastSaved);
             Assert.Equal("", App.Print("GlobalControls.saveInput"));
 
-            App.Run(Snare + "\ncall BeatMachine.NextPattern\nwait 1\nset GlobalControls.fileDrop \"New Project\"\nwait 1\ncall GlobalControls.newProjectDialog.1.Button.onClick.Invoke\nwait 1");
+            App.Run(Snare + "\ncall BeatMachine.NextPattern\nwait 1\nset GlobalControls.fileDrop \"New Project\"\nwait 1\ncall GlobalControls.newProjectDialog.2.Button.onClick.Invoke\nwait 1");
             Assert.Equal("BM-1, 0]0]0]0]0]0]120", App.Print("BeatMachine.SaveProject"));
             Assert.Equal(2, Directory.GetFileSystemEntries(Path.Combine(App.Data, "Projects")).Length);
             App.Run("call GlobalControls.Undo\nwait 1");

@@ -46,6 +46,10 @@ namespace Tests
             Assert.NotEqual("null", App.Print("WaveFormTest.image.texture"));
             App.Run("set MediaDropDownManager.droper 0");
             Assert.Equal("Kick 1 (0.1 s)", App.Print("editmanager.auder.clip"));
+
+            App.Run(Track(3) + "\ncall editmanager.import\n" + Track(4) + "\ncall editmanager.import");
+            Assert.Equal("Clip(Clone)", App.Print(Ch3));
+            Assert.Equal("Clip(Clone)", App.Print("editmanager.channel4Mang.clips"));
         }
 
         [Fact]
@@ -95,7 +99,7 @@ namespace Tests
 
             // Pulled off track 2 and let go between the two on track 1, where it doesn't fit: it goes back.
             App.Run("mouse 44 312 down\nset " + Ch2 + ".0.Slider 50000\nmouse 44 390 move\nmouse 4.2 390 move\nmouse 4.2 390 up");
-            Assert.Equal("Clip, Clip", App.Print(Ch1));
+            Assert.Equal("Clip(Clone), Clip(Clone)", App.Print(Ch1));
             Assert.Equal("50000", App.Print(Ch2 + ".0.Slider"));
             // Let go on track 3 at the middle of the sequence.
             App.Run("mouse 44 312 down\nset " + Ch2 + ".0.Slider 60000\nmouse 44 390 move\nmouse 500 237 move\nmouse 500 237 up");
@@ -122,7 +126,7 @@ namespace Tests
             Assert.Equal(44100, Int(Ch2 + ".0.ClipData.startPos"));
             App.Run("call UndoManager.Undo\nwait 0.1");
             Assert.Equal("", App.Print(Ch2));
-            Assert.Equal("Clip", App.Print(Ch1));
+            Assert.Equal("Clip(Clone)", App.Print(Ch1));
 
             // The older paste: on tracks 2 to 4 at the copied clip's own place.
             App.Run(Track(3) + "\ncall editmanager.passterclip\nwait 0.1");

@@ -14,6 +14,10 @@ namespace Tests
             App.Run($"call {save}.DockButton\nwait 1");
             Assert.Equal("Save Window", App.Print("GlobalControls.activeWindow"));
             Assert.Equal("True", App.Print(save + ".IsFront"));
+            App.Run($"call {save}.HelpButton true");
+            Assert.Equal("Save Window Help", App.Print($"{save}.{int.Parse(App.Print(save + ".transform.childCount")) - 1}"));
+            App.Run($"call {save}.HelpButton false");
+            Assert.Equal("Save Window Help", App.Print($"{save}.0"));
             Assert.Equal("(0.0, 0.0, 0.0)", App.Print(save + ".transform.position"));
 
             App.Run("call GlobalControls.importWindow.DockButton\nwait 1");
@@ -31,6 +35,8 @@ namespace Tests
             const string w3d = "GlobalControls.importWindow3D";
             App.Run($"call {w3d}.DockButton\nwait 1\ncall {w3d}.TitleBarDown");
             Assert.Equal("Main Camera", App.Print(w3d + ".transform.parent"));
+            App.Run($"call {w3d}.HelpButton true");
+            Assert.Equal("Window 3D Help", App.Print(w3d + ".helpInfo"));
             App.Run($"call {w3d}.TitleBarUp\ncall {w3d}.DockButton\nwait 1");
             Assert.Equal("Work Area", App.Print(w3d + ".transform.parent"));
             Assert.Equal("(0.0, -20.0, 0.0)", App.Print(w3d + ".transform.position"));

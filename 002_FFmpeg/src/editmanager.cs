@@ -629,7 +629,6 @@ public class editmanager : MonoBehaviour {
                 lastSelClip = clip;
                 lastSelClip.transform.GetChild(1).transform.GetChild(0).GetComponent<RawImage>().color = Color.gray;
             }
-            clip.GetComponent<ClipData>().channelNum = 3;
             clip.GetComponent<Slider>().value = 0;
 
             clip.GetComponent<Slider>().value = mainTime.value + (int)(auder.clip.samples / 2);
@@ -637,6 +636,7 @@ public class editmanager : MonoBehaviour {
 
             channel3Mang.clips.Add(clip);
             channel3Mang.sorter();
+            clip.GetComponent<ClipData>().channelNum = 3;
         }
         else if (tog4.isOn)
         {
@@ -648,7 +648,6 @@ public class editmanager : MonoBehaviour {
             clip.transform.GetChild(1).transform.GetChild(0).GetComponent<RectTransform>().sizeDelta = new Vector2((float)calc * 1000, 0);
             clip.transform.GetChild(1).transform.GetChild(0).GetComponent<RawImage>().texture = waver.texture;
             clip.GetComponent<Slider>().maxValue = seqLenth.samples;
-            clip.GetComponent<ClipData>().channelNum = 4;
             clip.GetComponent<AudioSource>().clip = auder.clip;
             Debug.Log(auder.clip.channels);
             clip.GetComponent<ClipData>().startOffset = (int)(auder.clip.samples / 2);
@@ -666,6 +665,7 @@ public class editmanager : MonoBehaviour {
 
             channel4Mang.clips.Add(clip);
             channel4Mang.sorter();
+            clip.GetComponent<ClipData>().channelNum = 4;
         }
         else //if none are selected default to c1
         {

@@ -39,10 +39,12 @@ namespace UnityEngine
         /// <summary>A copy of this object; a GameObject or component copies its whole hierarchy.</summary>
         protected virtual Object CloneObject() => (Object)MemberwiseClone();
 
+        /// <summary>A copy named as the engine names it: the original's name and "(Clone)".</summary>
         public static T Instantiate<T>(T original) where T : Object
         {
-            if (original is Component c) return c.gameObject.CloneHierarchy(null).GetComponent(original.GetType()) as T;
-            return (T)original.CloneObject();
+            T copy = original is Component c ? c.gameObject.CloneHierarchy(null).GetComponent(original.GetType()) as T : (T)original.CloneObject();
+            copy.name = original.name + "(Clone)";
+            return copy;
         }
         public static Object Instantiate(Object original) => Instantiate<Object>(original);
         public static T Instantiate<T>(T original, Transform parent) where T : Object
