@@ -27,6 +27,15 @@ namespace Tests
             if (startUp) Run("wait 4");
         }
 
+        /// <summary>A sample of the user's, put in the User Pack before start-up: a tone at 440 Hz fading out over its length.</summary>
+        public static void AddTone(string fileName, float seconds = 0.1f)
+        {
+            int n = (int)(seconds * 44100);
+            AudioClip tone = AudioClip.Create(Path.GetFileNameWithoutExtension(fileName), n, 1, 44100, false);
+            tone.SetData(Enumerable.Range(0, n).Select(k => 0.8f * (n - k) / n * Mathf.Sin(2 * Mathf.PI * 440 * k / 44100)).ToArray(), 0);
+            WavFile.Write(Path.Combine(Data, "Sample Packs", "User Pack", fileName), tone);
+        }
+
         /// <summary>The next start of the app on the same data folder.</summary>
         public static void Restart()
         {

@@ -25,14 +25,13 @@ namespace Tests
         public void ABeatMadeOnTheGridSoundsAtItsStepsWithSwingNudgeRollsPanAndLength()
         {
             App.Start(startUp: false);
-            AudioClip tone = AudioClip.Create("long", 44100, 1, 44100, false);
-            tone.SetData(Enumerable.Range(0, 44100).Select(k => 0.5f * Mathf.Sin(k * 0.0627f)).ToArray(), 0);
-            WavFile.Write(Path.Combine(App.Data, "Sample Packs", "User Pack", "long.wav"), tone);
-            App.Run("wait 4\ncall GlobalControls.Stop\nset BeatMachine.createModeTog true\n" + Tap(0, 0)
+            App.AddTone("long.wav", 1);
+            App.AddTone("tone kick_k.wav");
+            App.Run("wait 4\ncall GlobalControls.Stop\nset BeatMachine.sampSli 1\nset BeatMachine.createModeTog true\n" + Tap(0, 0)
                 + "\nset BeatMachine.nudgeSli 0.02\n" + Tap(0, 1) + "\nset BeatMachine.nudgeSli 0"
                 + "\nset BeatMachine.rowSel.3 true\nset BeatMachine.shiftSli 3\n" + Tap(3, 2)
                 + "\nset BeatMachine.beatMachDrop User's\nset BeatMachine.lengthSli 4\n" + Tap(2, 3)
-                + "\nset BeatMachine.beatMachDrop Kicks\nset BeatMachine.lengthSli 25"
+                + "\nset BeatMachine.beatMachDrop Kicks\nset BeatMachine.sampSli 1\nset BeatMachine.lengthSli 25"
                 + "\nset BeatMachine.rollSli 2\nset BeatMachine.panSli -1\n" + Tap(1, 6));
             Engine.StartOutputCapture();
             App.Run("call GlobalControls.Play\nwait 2.1");

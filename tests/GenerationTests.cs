@@ -38,9 +38,14 @@ namespace Tests
             string[] rows = Enumerable.Range(0, 6).Select(i => bm.GetRowInfo(i)).ToArray();
             Assert.Equal(lines.Select(Rest).OrderBy(s => s), rows.Select(Rest).OrderBy(s => s));
             Assert.Equal(lines.First(l => Rest(l) == Rest(rows[5])).Split('#')[0], App.Print("BeatMachine.tempoSli"));
-            Engine.StartOutputCapture();
-            App.Run("wait 1");
-            Assert.Contains(Engine.StopOutputCapture(), s => Math.Abs(s) > 0.01f);
+            var notes = ((BM_Note[,])global::Player.Commands.Resolve("BeatMachine.patList.0.noteArr")).Cast<BM_Note>().Where(n => n.active).ToList();
+            bool played = false;
+            for (int f = 0; f < 60 && !played; f++)
+            {
+                App.Run("wait 0.02");
+                played = notes.Any(n => n.asrc.isPlaying);
+            }
+            Assert.True(played);
 
             // Mixed genre, melodic only, into the selected row alone.
             App.Run("set BeatMachine.genreDrop \"Mixed Genre\"\ncall BeatMachine.GenType 2\nset BeatMachine.selectedRows true\nset BeatMachine.rowSel.2 true\ncall BeatMachine.GenerateButton");

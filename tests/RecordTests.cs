@@ -9,7 +9,7 @@ namespace Tests
 {
     public class RecordTests
     {
-        const string TwoKicks = "call BeatMachine.String2Pattern \"0#Kick 1$Kick,0:0:0:1:1_8:0:0:1:1]0]0]0]0]0]150\"";
+        const string TwoKicks = "call BeatMachine.String2Pattern \"0#tone kick$Kick,0:0:0:1:1_8:0:0:1:1]0]0]0]0]0]150\"";
 
         static AudioClip Wav(string name) => WavFile.Read(Path.Combine(App.Data, "Recordings", name + ".wav"));
 
@@ -28,8 +28,9 @@ namespace Tests
         [Fact]
         public void ExportWritesTheBeatWithTheTemposSpacing()
         {
-            App.Start();
-            App.Run(TwoKicks + "\nset GlobalControls.fileDrop \"Export (.wav)\"\nset GlobalControls.saveInput my beat\ncall GlobalControls.OkayButton\nwait 5.5");
+            App.Start(startUp: false);
+            App.AddTone("tone kick_k.wav");
+            App.Run("wait 4\n" + TwoKicks + "\nset GlobalControls.fileDrop \"Export (.wav)\"\nset GlobalControls.saveInput my beat\ncall GlobalControls.OkayButton\nwait 5.5");
 
             // 150 bpm: a step is 30 / 150 s, so step 8 sounds 1.6 s after step 0.
             Assert.Equal(new[] { 0.0, 1.6 }, Onsets(Wav("my beat")));
@@ -51,8 +52,10 @@ namespace Tests
         [Fact]
         public void RecordingsAreNamedAfterTheOnesTakenListedAndSelected()
         {
-            App.Start();
-            HostSettings.MicWav = Path.GetFullPath(Path.Combine("Resources", "DefaultPack", "Vocal 1_v.wav"));
+            App.Start(startUp: false);
+            App.AddTone("tone kick_k.wav");
+            App.Run("wait 4");
+            HostSettings.MicWav = Path.Combine(App.Data, "Sample Packs", "User Pack", "tone kick_k.wav");
             MicRecording(0.5);
             MicRecording(0.5);
             MicRecording(1.2);
@@ -100,10 +103,11 @@ namespace Tests
         [Fact]
         public void OutputVolumeScalesTheOutputRecording()
         {
-            App.Start();
+            App.Start(startUp: false);
+            App.AddTone("tone kick_k.wav");
             try
             {
-                App.Run(TwoKicks + "\ncall Record.OutputVolumeChange 0\ncall Record.ListenerStartStop\nwait 2\ncall Record.ListenerStartStop\nwait 0.1");
+                App.Run("wait 4\n" + TwoKicks + "\ncall Record.OutputVolumeChange 0\ncall Record.ListenerStartStop\nwait 2\ncall Record.ListenerStartStop\nwait 0.1");
                 Assert.Equal("Clip loaded.", App.Print("Record.info"));
                 Assert.Empty(Onsets(Wav("Audio Recording")));
             }
@@ -135,8 +139,11 @@ namespace Tests
         [Fact]
         public void TimelineRecorderKeepsEachRecordingAndPlaysTheChosenClipFromTheWaveformsPosition()
         {
-            App.Start();
-            App.Run("call BasicAudio1.PlayPause\ncall BasicAudio1.PitchChange 1.5");
+            App.Start(startUp: false);
+            App.AddTone("tone kick_k.wav");
+            // The example loop is a blank placeholder, so the beat plays the user's kick every 0.8 s.
+            App.Run("wait 4\ncall BeatMachine.String2Pattern \"0#tone kick$Kick,0:0:0:1:1_4:0:0:1:1_8:0:0:1:1_12:0:0:1:1]0]0]0]0]0]150\""
+                + "\ncall BasicAudio1.PlayPause\ncall BasicAudio1.PitchChange 1.5");
             Assert.Equal("1.5", App.Print("BasicAudio1.jungleLoop.pitch"));
             foreach (string rec in new[] { "ListenerStartStop", "ListenerStartStop", "MicStartStop" })
                 App.Run("call BasicAudio1." + rec + "\nwait 1\ncall BasicAudio1." + rec + "\nwait 0.1");

@@ -9,11 +9,13 @@ namespace Tests
     {
         const string Ch1 = "editmanager.channel1Mang.clips", Ch2 = "editmanager.channel2Mang.clips", Ch3 = "editmanager.channel3Mang.clips";
 
-        /// <summary>A 30 s sequence and the recordings (Files sample paths) sent to the timeline's media.</summary>
+        /// <summary>A 30 s sequence and the recordings (Files sample paths) sent to the timeline's media; the user's pack holds a kick and a snare tone.</summary>
         static void Start(params string[] recordings)
         {
-            App.Start();
-            App.Run("set editmanager.timer 30\ncall editmanager.newTimelineStarter");
+            App.Start(startUp: false);
+            App.AddTone("tone kick_k.wav");
+            App.AddTone("tone snare_s.wav");
+            App.Run("wait 4\nset editmanager.timer 30\ncall editmanager.newTimelineStarter");
             foreach (string r in recordings) App.Run("set Record.currentAsrc.clip " + r + "\ncall RecordToTimeline.TimelineImport");
         }
 
@@ -55,11 +57,11 @@ namespace Tests
         [Fact]
         public void TwoClipsOnTwoTracksPlayAtTheirPlaces()
         {
-            Start("Files.kicks.0.clip", "Files.snares.0.clip");
+            Start("Files.kicks.1.clip", "Files.snares.1.clip");
             App.Run("set MediaDropDownManager.droper 1\n" + Track(1) + "\n" + Playhead(22050) + "\ncall editmanager.import");
             // The snare from its middle, pulled off the waveform and let go on track 2 at 2 s.
             App.Run("set MediaDropDownManager.droper 2\nset WaveFormTest.playback 0.5\nmouse 0 600 down\ncall BasicAudio1.OnPointerDown\nmouse 0 550 move\nmouse 66.67 312 move\nmouse 66.67 312 up");
-            Assert.Equal("Snare 1 (0.05 s)", App.Print(Ch2 + ".0.AudioSource.clip"));
+            Assert.Equal("tone snare (0.05 s)", App.Print(Ch2 + ".0.AudioSource.clip"));
             Assert.Equal(22050, Int(Ch1 + ".0.ClipData.startPos"));
             int snare = Int(Ch2 + ".0.ClipData.startPos");
             Assert.InRange(snare, 86000, 88200);
