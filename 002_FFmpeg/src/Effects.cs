@@ -473,13 +473,13 @@ public class Effects : MonoBehaviour {
 		chorusDepthSlider.value = float.Parse (ef [14]);
 		chorusDelaySlider.value = float.Parse (ef [15]);
 		reverbDropDown.value = int.Parse (ef [16]);
-		// Volume and pitch are applied only when the snapshot holds more than seventeen fields.
+		// Volume and pitch (and the highpass after them) are applied only when the snapshot holds more than seventeen fields.
 		if (ef.Length > 17) {
 			volumeSlider.value = float.Parse (ef [17]);
 			pitchSlider.value = float.Parse (ef [18]);
+			highCutoffSlider.value = float.Parse (ef [19]);
+			highResSlider.value = float.Parse (ef [20]);
 		}
-		highCutoffSlider.value = float.Parse (ef [19]);
-		highResSlider.value = float.Parse (ef [20]);
 	}
 
 	/// <summary>
