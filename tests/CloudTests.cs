@@ -73,7 +73,10 @@ namespace Tests
             App.Run("call Files.UpdateGenerationFiles true\nwait 0.6");
             Assert.Equal("Sync Text (inactive)", App.Print("Files.syncText"));
 
-            PlayerPrefs.SetInt("generation_upgrade_01", 1);
+            BillingService.PayForTest();
+            App.Run("call Message.GenUpgradeGetUpgrade\nwait 0.6");
+            Assert.Equal("No wifi / data...", App.Print("Files.syncText.Text"));
+            App.Run("wait 4");
             File.WriteAllLines(Gen("Trap"), File.ReadAllLines(Gen("Trap")).Take(3));
             App.Run("set BeatMachine.genreDrop Trap\ncall BeatMachine.GenerateButton\nwait 0.6");
             Assert.Equal("No wifi / data...", App.Print("Files.syncText.Text"));
@@ -86,10 +89,10 @@ namespace Tests
         public void AMissingBucketOrObjectOverwritesNothingAndListsArriveLater()
         {
             App.Start();
-            PlayerPrefs.SetInt("generation_upgrade_01", 1);
             Train("House-Techno", Fresh);
             string[] local = File.ReadAllLines(Gen("House-Techno"));
-            App.Run("call Files.UpdateGenerationFiles true\nwait 10.8");
+            BillingService.PayForTest();
+            App.Run("call Message.GenUpgradeGetUpgrade\nwait 10.8");
             Assert.Equal(local, File.ReadAllLines(Gen("House-Techno")));
             Assert.False(Directory.Exists(Bucket));
 

@@ -6,19 +6,6 @@ namespace Tests
 {
     public class StoreTests
     {
-        /// <summary>Starts the app on a data folder whose saved settings hold these values.</summary>
-        static void StartWith(params string[] keys)
-        {
-            App.Start(startUp: false);
-            foreach (string key in keys)
-            {
-                string[] kv = key.Split('=');
-                PlayerPrefs.SetInt(kv[0], kv.Length > 1 ? int.Parse(kv[1]) : 1);
-            }
-            Scene.Build();
-            App.Run("wait 4");
-        }
-
         [Fact]
         public void EarnedCreditsBuyAPackThatLoads()
         {
@@ -71,7 +58,10 @@ namespace Tests
         [Fact]
         public void ButtonReadsByCreditsAndOwnership()
         {
-            StartWith("credit=300", "heavy_kicks_01");
+            App.Start();
+            BillingService.PayForTest();
+            App.Run("set Store.productSli 2\ncall Store.PurchaseItem\nwait 2.5\ncall Store.CloseThankYouWindow");
+            App.Run("call Store.SendSMS\ncall Store.SendSMS\ncall Store.SendSMS\nwait 2.1\ncall Store.CloseUnlockWindow");
             string[] texts = { "Get With 100 Credits", "Reload", "Get With 200 Credits", "Get With 300 Credits" };
             int[] at = { 0, 2, 10, 11 };
             for (int i = 0; i < at.Length; i++)
@@ -88,11 +78,14 @@ namespace Tests
         }
 
         [Fact]
-        public void StartUpShowsTheTrainButtonHidesRedeemAndOffersEverything()
+        public void StartUpAfterAllPacksHidesTrainShowsRedeemAndOffersEverything()
         {
-            StartWith("train", "redeemCode", "buy_all_packs_01");
-            Assert.Equal("Train", App.Print("Store.trainButton"));
-            Assert.Equal("Redeem Code (inactive)", App.Print("Store.redeemCodeButton"));
+            App.Start();
+            BillingService.PayForTest();
+            App.Run("call IAPManager.BuyProductID buy_all_packs_01\nwait 2.5");
+            App.Restart();
+            Assert.Equal("Train (inactive)", App.Print("Store.trainButton"));
+            Assert.Equal("Redeem Code", App.Print("Store.redeemCodeButton"));
             Assert.Equal("Reload All Packs", App.Print("Store.buyAllButtonText"));
             Assert.Equal("Get Everything", App.Print("Message.getEverything"));
             Assert.Equal("True", App.Print("Message.background.enabled"));

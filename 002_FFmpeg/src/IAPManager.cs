@@ -31,8 +31,8 @@ public class IAPManager : MonoBehaviour
 
     /// <summary>
     /// Asks the billing service to pay for the product. Unpaid, nothing is unlocked and the reason
-    /// is logged. Paid, a pack is loaded, the generation upgrade starts its sync, and buying
-    /// everything or all packs marks every product as owned, as Store.Start does for all packs.
+    /// is logged. Paid, a pack is loaded, the generation upgrade starts its sync, all packs are the
+    /// eight packs that Store.Start doesn't add for their owners, and everything is every product.
     /// </summary>
     public void BuyProductID(string productId)
     {
@@ -53,14 +53,19 @@ public class IAPManager : MonoBehaviour
             PlayerPrefs.SetInt(product_sound_fx_01, 1);
             PlayerPrefs.SetInt(product_found_sounds_01, 1);
             PlayerPrefs.SetInt(product_glitch_01, 1);
+            PlayerPrefs.SetInt(product_buy_all_packs_01, 1);
+            store.SwitchReloadText();
+            if (productId.Equals(product_buy_all_packs_01))
+            {
+                store.LoadPurchase();
+                return;
+            }
             PlayerPrefs.SetInt(product_synths_and_tones_02, 1);
             PlayerPrefs.SetInt(product_synths_and_tones_03, 1);
             PlayerPrefs.SetInt(product_big_drum_pack_01, 1);
-            PlayerPrefs.SetInt(product_buy_all_packs_01, 1);
             PlayerPrefs.SetInt(product_generation_upgrade_01, 1);
             PlayerPrefs.SetInt(product_buy_everything, 1);
             store.EverythingThankYou();
-            store.SwitchReloadText();
         }
         else if (productId.Equals(product_generation_upgrade_01))
         {
