@@ -56,8 +56,6 @@ namespace Player
             ba.jungleLoop.playOnAwake = false;
             ba.jungleLoop.loop = true;
             ba.jungleLoop.clip = Resources.Load<AudioClip>("DefaultPack/Synth 1_n");
-            ba.playback = Node("Clip Player", b).AddComponent<AudioSource>();
-            ba.playback.playOnAwake = false;
             ba.recordDropdown = Dropdown("Clips", b, "Pick a clip", "Clip 1", "Clip 2", "Clip 3", "Clip 4", "Clip 5", "Clip 6", "Clip 7", "Clip 8");
             Wire(ba.recordDropdown, ba, "DropdownChanged");
             for (int i = 0; i < ba.example.Length; i++) ba.example[i] = Node("Example " + i, b);

@@ -81,8 +81,8 @@ namespace Player
             Wire(media.droper, media, "DropdownChanged");
             media.projectClips = new List<AudioClip>();
             media.playback = ed.auder;
-            // The waveform's press area, built with the recording screen; Fill hands it this editor and waveform.
-            Single<BasicAudio1>();
+            // The waveform's press area, built with the recording screen: its clips play on the waveform's source.
+            Single<BasicAudio1>().playback = ed.auder;
 
             var rec = Single<Record>();
             if (!rec.currentAsrc) rec.currentAsrc = Control<AudioSource>("currentAsrc", rec.transform);

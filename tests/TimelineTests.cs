@@ -58,13 +58,20 @@ namespace Tests
         public void TwoClipsOnTwoTracksPlayAtTheirPlaces()
         {
             Start("Files.kicks.1.clip", "Files.snares.1.clip");
-            App.Run("set MediaDropDownManager.droper 1\n" + Track(1) + "\n" + Playhead(22050) + "\ncall editmanager.import");
+            // The kick imported with no track chosen goes on track 1.
+            App.Run("set MediaDropDownManager.droper 1\n" + Playhead(22050) + "\ncall editmanager.import");
             // The snare from its middle, pulled off the waveform and let go on track 2 at 2 s.
-            App.Run("set MediaDropDownManager.droper 2\nset WaveFormTest.playback 0.5\nmouse 0 600 down\ncall BasicAudio1.OnPointerDown\nmouse 0 550 move\nmouse 66.67 312 move\nmouse 66.67 312 up");
+            const string Drag = "mouse 0 600 down\ncall BasicAudio1.OnPointerDown\nmouse 0 550 move\nmouse {0} move\nmouse {0} up";
+            App.Run("set MediaDropDownManager.droper 2\nset WaveFormTest.playback 0.5\n" + string.Format(Drag, "66.67 312"));
             Assert.Equal("tone snare (0.05 s)", App.Print(Ch2 + ".0.AudioSource.clip"));
             Assert.Equal(22050, Int(Ch1 + ".0.ClipData.startPos"));
             int snare = Int(Ch2 + ".0.ClipData.startPos");
             Assert.InRange(snare, 86000, 88200);
+            // The timeline recorder's recording of the mic (the kick tone), picked, then let go on track 3 at 2.3 s.
+            HostSettings.MicWav = System.IO.Path.Combine(App.Data, "Sample Packs", "User Pack", "tone kick_k.wav");
+            App.Run("call BasicAudio1.MicStartStop\nwait 0.2\ncall BasicAudio1.MicStartStop\nwait 0.1\nset BasicAudio1.recordDropdown 1\n" + string.Format(Drag, "80 237"));
+            Assert.StartsWith("micRecording0", App.Print(Ch3 + ".0.AudioSource.clip"));
+            int rec = Int(Ch3 + ".0.ClipData.startPos");
 
             // Played from the kick's start: the kick at once, the snare at its place after it.
             App.Run(Playhead(22050));
@@ -81,6 +88,8 @@ namespace Tests
             Assert.True(sounds(0, 10));
             Assert.False(sounds(4410, snare - 22050));
             Assert.True(sounds(snare - 22050, snare - 22040));
+            Assert.False(sounds(snare - 22050 + 2205, rec - 22050));
+            Assert.True(sounds(rec - 22050, rec - 22040));
         }
 
         [Fact]
@@ -96,6 +105,13 @@ namespace Tests
             Assert.Equal("1320795", App.Print(Ch1 + ".1.Slider"));
             App.Run("call UndoManager.Undo");
             Assert.Equal(4410, Int(Ch1 + ".1.ClipData.startPos"));
+            App.Run("call UndoManager.Undo");
+            Assert.Equal(6615, Int(Ch1 + ".1.ClipData.startPos"));
+            // The first clip's move undone: back before its neighbour, also with that neighbour last at the track's end.
+            App.Run(Move(Ch1 + ".0", 3000) + "\ncall UndoManager.Undo");
+            Assert.Equal(0, Int(Ch1 + ".0.ClipData.startPos"));
+            App.Run(Move(Ch1 + ".1", 2000000) + "\n" + Move(Ch1 + ".0", 3000) + "\ncall UndoManager.Undo");
+            Assert.Equal(0, Int(Ch1 + ".0.ClipData.startPos"));
             App.Run("call UndoManager.Undo");
             Assert.Equal(6615, Int(Ch1 + ".1.ClipData.startPos"));
 

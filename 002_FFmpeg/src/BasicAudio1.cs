@@ -218,8 +218,8 @@ public class BasicAudio1 : MonoBehaviour, IPointerDownHandler// required interfa
         Debug.Log("ok");
 
 
-        // firsttime is set by the first selection and is never cleared here.
-        if (val > 0 && firsttime == true)
+        // Option 0 is not a clip, so "Clip n" is myClips[n - 1].
+        if (val > 0)
         {
             playback.clip = myClips[val - 1];
             waver.okStart(myClips[val - 1]);

@@ -69,6 +69,9 @@ public class UndoManager : MonoBehaviour
                 // putBackAtPos does not pass through putBack, so the switch is cleared here; left
                 // set, it would skip recording the user's next drop.
                 undoSwitch = true;
+                // Put back lifted, as a refused drop is: it joins its track's list last, before the
+                // sort, where the push off its neighbours would misplace it.
+                data.isReleased = true;
                 data.putBackAtPos(prev.value, prev.channel);
                 undoSwitch = false;
                 // The clip's last recorded place is where it now is, for the next move's entry.

@@ -681,7 +681,6 @@ public class editmanager : MonoBehaviour {
             Debug.Log(auder.clip.channels);
             clip.GetComponent<ClipData>().startOffset = (int)(auder.clip.samples / 2);
 
-            clip.GetComponent<ClipData>().channelNum = 1;
             clip.GetComponent<Slider>().value = 0;
 
             clip.GetComponent<Slider>().value = mainTime.value + (int)(auder.clip.samples / 2);
@@ -689,6 +688,7 @@ public class editmanager : MonoBehaviour {
 
             channel1Mang.clips.Add(clip);
             channel1Mang.sorter();
+            clip.GetComponent<ClipData>().channelNum = 1;
 
             if (lastSelClip != null)
             {
