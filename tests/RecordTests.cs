@@ -150,8 +150,9 @@ namespace Tests
             Assert.Equal("audioListener0 (1.017 s), audioListener1 (1.017 s), micRecording2 (1.017 s)", App.Print("BasicAudio1.myClips"));
             Assert.NotEmpty(Onsets(Wav("audioListener1")));
 
-            App.Run("set BasicAudio1.recordDropdown 1\nset BasicAudio1.recordDropdown 3\ncall BasicAudio1.ExportToWavFile\nwait 0.1");
+            App.Run("set BasicAudio1.recordDropdown 1\nset BasicAudio1.recordDropdown 3");
             Assert.Equal("micRecording2 (1.017 s)", App.Print("BasicAudio1.playback.clip"));
+            App.Run("call BasicAudio1.ExportToWavFile\nwait 0.1");
             Assert.Equal(44835, Wav("exportClip3").samples);
             App.Run("set WaveFormTest.playback 0.5\ncall BasicAudio1.PlayStopRecording");
             Assert.InRange(int.Parse(App.Print("BasicAudio1.playback.timeSamples")), 22417, 22417 + 800);

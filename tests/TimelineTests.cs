@@ -67,11 +67,14 @@ namespace Tests
             Assert.Equal(22050, Int(Ch1 + ".0.ClipData.startPos"));
             int snare = Int(Ch2 + ".0.ClipData.startPos");
             Assert.InRange(snare, 86000, 88200);
-            // The timeline recorder's recording of the mic (the kick tone), picked, then let go on track 3 at 2.3 s.
+            // The timeline recorder's recording of the mic (the kick tone), shown on the waveform, let go on track 3 at 2.3 s.
             HostSettings.MicWav = System.IO.Path.Combine(App.Data, "Sample Packs", "User Pack", "tone kick_k.wav");
-            App.Run("call BasicAudio1.MicStartStop\nwait 0.2\ncall BasicAudio1.MicStartStop\nwait 0.1\nset BasicAudio1.recordDropdown 1\n" + string.Format(Drag, "80 237"));
+            const string Mic = "call BasicAudio1.MicStartStop\nwait 0.2\ncall BasicAudio1.MicStartStop\nwait 0.1\n";
+            App.Run(Mic + string.Format(Drag, "80 237"));
             Assert.StartsWith("micRecording0", App.Print(Ch3 + ".0.AudioSource.clip"));
             int rec = Int(Ch3 + ".0.ClipData.startPos");
+            App.Run(Mic + "set BasicAudio1.recordDropdown 1");
+            Assert.StartsWith("micRecording0", App.Print("editmanager.auder.clip"));
 
             // Played from the kick's start: the kick at once, the snare at its place after it.
             App.Run(Playhead(22050));

@@ -126,6 +126,7 @@ public class BasicAudio1 : MonoBehaviour, IPointerDownHandler// required interfa
         }
         myClips.Add(myClip);
         info.text = "clip loaded";
+        playback.clip = myClip;
         waver.okStart(myClip);
     }
 
