@@ -97,7 +97,7 @@ namespace Player
                 ?? throw new ArgumentException("no " + name + " taking " + args.Length + " arguments on " + target.GetType().Name);
             ParameterInfo[] ps = m.GetParameters();
             object[] values = ps.Select((p, k) => k < args.Length ? Convert(args[k], p.ParameterType)
-                : typeof(BaseEventData).IsAssignableFrom(p.ParameterType) ? new PointerEventData { position = Input.mousePosition }
+                : typeof(BaseEventData).IsAssignableFrom(p.ParameterType) ? new PointerEventData { position = Input.mousePosition, delta = Engine.MouseDelta }
                 : p.DefaultValue).ToArray();
             object result = m.Invoke(target, values);
             if (result is IEnumerator routine && target is MonoBehaviour mb) mb.StartCoroutine(routine);

@@ -5,16 +5,9 @@ namespace Player
 {
     public static partial class Scene
     {
-        /// <summary>The video tutorial's player, the dance visualizer with its dancer, and the keyboard sampler.</summary>
+        /// <summary>The dance visualizer with its dancer, and the keyboard sampler.</summary>
         static partial void BuildMedia()
         {
-            var video = Single<VideoManager>();
-            video.videoId = "tutorial";
-            video.medCRL = Node("Video Player", video.transform).AddComponent<MediaPlayerCtrl>();
-            video.medCRL.enabled = false;
-            video.playButtonText = Control<Text>("Play Button Text", video.transform);
-            video.infoText = Control<Text>("Info Text", video.transform);
-
             var dance = Single<Dance>(Node("Visualizer", null).transform);
             var dancer = Node("Dancer", dance.transform).AddComponent<Dancer>();
             dancer.anim = dancer.gameObject.AddComponent<Animator>();

@@ -66,10 +66,17 @@ namespace Player
             flip.textOff = "Edit Mode";
             bm.createModeTog ??= Control<Toggle>("Create Mode", bm.transform);
             Wire(bm.createModeTog, flip, "ModeTog");
+            Wire(bm.createModeTog, bm, "SelectNoneForCreateMode");
+            Wire(bm.createModeTog, bm.editTools4CreateMode, "WorkAreaButton");
 
             var bodge = Single<GenerateBodge>();
             bodge.GenerateWindow = Node("Generate Window", bodge.transform);
             bodge.GenerateWindow.SetActive(false);
+            // Opening the generation window also starts the unforced sync of the generation data, once a session.
+            Button generation = Control<Button>("Generation Button", bodge.transform);
+            Wire(generation, bodge, "generateFlipper");
+            var files = Single<Files>();
+            generation.onClick.AddListener(() => { if (bodge.GenerateWindow.activeSelf) files.UpdateGenerationFiles(false); });
 
             var folders = Single<SpecialFolderManager>();
             folders.PcButtons.Add(Node("Open Data Folder", folders.transform));
@@ -97,14 +104,25 @@ namespace Player
             appear.someObject = Node("File Panel", entry.transform);
             appear.someObject.SetActive(false);
             entry.GetComponent<Button>().onClick.AddListener(appear.Appear);
+            entry.GetComponent<Button>().onClick.AddListener(() => entry.transform.parent.GetComponent<SelectManager>().SetSelected(entry.transform));
 
             var videos = Single<videoLoadOnStartup>();
             var learn = Single<videoStartUp>();
             videos.videoTutorials = new List<GameObject>();
             learn.videos = new List<GameObject>();
+            Wire(Control<Button>("Learn How", learn.transform), learn, "OnLearnHow");
             for (int i = 0; i < 2; i++)
             {
+                // Each tutorial holds its own player of its own video.
                 var v = Node("Video Tutorial " + i, videos.transform);
+                var video = v.AddComponent<VideoManager>();
+                video.videoId = "tutorial-" + (i + 1);
+                video.medCRL = Node("Video Player", v.transform).AddComponent<MediaPlayerCtrl>();
+                video.medCRL.enabled = false;
+                Button play = Control<Button>("Play Button", v.transform);
+                Wire(play, video, "PlayPause");
+                video.playButtonText = play.GetComponentInChildren<Text>();
+                video.infoText = Control<Text>("Info Text", v.transform);
                 v.SetActive(false);
                 videos.videoTutorials.Add(v);
                 learn.videos.Add(v);

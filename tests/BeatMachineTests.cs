@@ -94,7 +94,7 @@ namespace Tests
             App.Run("set BeatMachine.createModeTog true\n" + Tap(0, 0) + "\n" + Tap(0, 4) + "\nset BeatMachine.createModeTog false");
             // With nothing selected, Mute and SelectNone leave no step to undo.
             App.Run("call BeatMachine.Mute\ncall BeatMachine.SelectNone");
-            Assert.Equal("2", App.Print("GlobalControls.undoStack.Count"));
+            Assert.Equal("4", App.Print("GlobalControls.undoStack.Count"));
 
             App.Run(Tap(0, 4));
             Assert.Equal("True", Cell(0, 4));
@@ -168,7 +168,7 @@ namespace Tests
         public void SettingsGoToTheSelectedNoteAreUndoneAndRedoneAndLoadSoundCopiesThemBack()
         {
             App.Start();
-            App.Run("set BeatMachine.createModeTog true\n" + Tap(0, 0) + "\nset BeatMachine.createModeTog false\n" + Tap(0, 0));
+            App.Run("set BeatMachine.createModeTog true\n" + Tap(0, 0) + "\nwait 0.2\nset BeatMachine.createModeTog false\nwait 0.2\n" + Tap(0, 0));
             string plain = App.Print("BeatMachine.Pattern2String");
             App.Run("set BeatMachine.levelSli 0.5\nset BeatMachine.pitchSli 12\nset BeatMachine.scaleDrop Major\nwait 0.5\nset BeatMachine.pitchSli 7"
                 + "\nset BeatMachine.tuningDrop \"Just Tuning\"\nwait 0.5\nset BeatMachine.rollSli 3\nset BeatMachine.rollSpeedTogs.0 true\nwait 0.5"
@@ -181,7 +181,11 @@ namespace Tests
             App.Run(string.Join("\n", Enumerable.Repeat("call GlobalControls.Redo", 10)));
             Assert.Equal(edited, App.Print("BeatMachine.Pattern2String"));
 
-            App.Run("set BeatMachine.createModeTog true\nset BeatMachine.levelSli 1\nset BeatMachine.lengthSli 25\nset BeatMachine.loadSoundTog true\n" + Tap(0, 0));
+            // The selected note is let go in create mode: its sliders set the next note's sound only.
+            App.Run(Tap(0, 0) + "\nset BeatMachine.createModeTog true\nset BeatMachine.levelSli 1");
+            Assert.Equal(edited, App.Print("BeatMachine.Pattern2String"));
+            Assert.Equal("True", App.Print("BeatMachine.editTools4CreateMode.active"));
+            App.Run("set BeatMachine.lengthSli 25\nset BeatMachine.loadSoundTog true\n" + Tap(0, 0));
             Assert.Equal("False, 0.5, 8, 7", string.Join(", ", new[] { "loadSoundTog", "levelSli", "lengthSli", "pitchSli" }.Select(c => App.Print("BeatMachine." + c))));
             Assert.Equal(edited, App.Print("BeatMachine.Pattern2String"));
             App.Run("call GlobalControls.Undo");

@@ -55,14 +55,18 @@ namespace Tests
             string[] server = OnServer("House-Techno", ServerOnly);
             string[] local = File.ReadAllLines(Gen("House-Techno")).Append(Fresh).ToArray();
             Train("House-Techno", Fresh);
-            App.Run("call Files.UpdateGenerationFiles true\nwait 0.6");
+            // Opened, the generation window starts the sync, once a session.
+            const string Open = "call GenerateBodge.1.Button.onClick.Invoke";
+            App.Run(Open + "\nwait 0.6");
             Assert.Equal("Sync Text (inactive)", App.Print("Files.syncText"));
-
             App.Run("wait 10.2");
             Assert.Equal(server.Append(Fresh), File.ReadAllLines(Path.Combine(Bucket, "House-Techno.txt")));
             Assert.Equal(local, File.ReadAllLines(Gen("House-Techno")));
             Assert.False(File.Exists(Path.Combine(App.Data, "GenData", "temp.txt")));
             Assert.Equal(0, PlayerPrefs.GetInt("House-Techno-lineCount"));
+            Train("House-Techno", Known);
+            App.Run(Open + "\n" + Open + "\nwait 10.8");
+            Assert.Equal(server.Append(Fresh), File.ReadAllLines(Path.Combine(Bucket, "House-Techno.txt")));
         }
 
         [Fact]

@@ -6,42 +6,45 @@ namespace Tests
 {
     public class MediaTests
     {
-        static MediaPlayerCtrl Video => Object.FindObjectOfType<MediaPlayerCtrl>() ?? (MediaPlayerCtrl)Resources.FindObjectsOfTypeAll(typeof(MediaPlayerCtrl))[0];
+        /// <summary>The tutorials the learn-how button shows, each with its own player.</summary>
+        static string Tutorial(int i) => $"videoStartUp.videos.{i}.VideoManager";
+        static MediaPlayerCtrl Video(int i) => Player.Scene.Get<videoStartUp>().videos[i].GetComponent<VideoManager>().medCRL;
 
         [Fact]
         public void VideoTellsToGoOnlineThenResolvesAndPlaysThe360Mp4()
         {
             App.Start();
             HostSettings.Online = false;
-            App.Run("call VideoManager.PlayPause");
-            Assert.Equal("Turn on wifi or data and try again...", App.Print("VideoManager.infoText"));
+            App.Run("call videoStartUp.OnLearnHow\ncall " + Tutorial(0) + ".PlayPause");
+            Assert.Equal("Video Tutorial 0", App.Print("videoStartUp.videos.0"));
+            Assert.Equal("Turn on wifi or data and try again...", App.Print(Tutorial(0) + ".infoText"));
 
             HostSettings.Online = true;
-            Directory.CreateDirectory(Path.Combine(HostSettings.VideoFolder, "tutorial"));
-            foreach (string f in new[] { "240.mp4", "360.webm", "360.mp4" }) File.WriteAllText(Path.Combine(HostSettings.VideoFolder, "tutorial", f), "");
-            global::Player.Commands.Call("VideoManager.PlayPause");
-            Assert.Equal("Loading, please wait...", App.Print("VideoManager.infoText"));
+            Directory.CreateDirectory(Path.Combine(HostSettings.VideoFolder, "tutorial-1"));
+            foreach (string f in new[] { "240.mp4", "360.webm", "360.mp4" }) File.WriteAllText(Path.Combine(HostSettings.VideoFolder, "tutorial-1", f), "");
+            global::Player.Commands.Call(Tutorial(0) + ".PlayPause");
+            Assert.Equal("Loading, please wait...", App.Print(Tutorial(0) + ".infoText"));
             App.Run("wait 0.1");
-            Assert.EndsWith("tutorial/360.mp4", Video.m_strFileName);
-            Assert.True(Video.enabled && Video.playing);
-            Assert.Equal("", App.Print("VideoManager.infoText"));
+            Assert.EndsWith("tutorial-1/360.mp4", Video(0).m_strFileName);
+            Assert.True(Video(0).enabled && Video(0).playing);
+            Assert.Equal("", App.Print(Tutorial(0) + ".infoText"));
 
-            App.Run("call VideoManager.PlayPause");
-            Assert.False(Video.playing);
-            Assert.Equal("▶", App.Print("VideoManager.playButtonText"));
-            App.Run("call VideoManager.PlayPause");
-            Assert.True(Video.playing);
+            App.Run("call " + Tutorial(0) + ".PlayPause");
+            Assert.False(Video(0).playing);
+            Assert.Equal("▶", App.Print(Tutorial(0) + ".playButtonText"));
+            App.Run("call " + Tutorial(0) + ".PlayPause");
+            Assert.True(Video(0).playing);
         }
 
         [Fact]
         public void VideoWithoutA360Mp4StaysLoading()
         {
             App.Start();
-            Directory.CreateDirectory(Path.Combine(HostSettings.VideoFolder, "tutorial"));
-            File.WriteAllText(Path.Combine(HostSettings.VideoFolder, "tutorial", "720.mp4"), "");
-            App.Run("call VideoManager.PlayPause\nwait 0.1\ncall VideoManager.PlayPause");
-            Assert.Equal("Loading, please wait...", App.Print("VideoManager.infoText"));
-            Assert.False(Video.enabled);
+            Directory.CreateDirectory(Path.Combine(HostSettings.VideoFolder, "tutorial-2"));
+            File.WriteAllText(Path.Combine(HostSettings.VideoFolder, "tutorial-2", "720.mp4"), "");
+            App.Run("call videoLoadOnStartup.turnOn\ncall " + Tutorial(1) + ".PlayPause\nwait 0.1\ncall " + Tutorial(1) + ".PlayPause");
+            Assert.Equal("Loading, please wait...", App.Print(Tutorial(1) + ".infoText"));
+            Assert.False(Video(1).enabled);
         }
 
         [Fact]
@@ -71,6 +74,9 @@ namespace Tests
             Assert.Equal("(0.0, 0.0, 0.0)", App.Print("Dance.dancer.0.transform.position"));
             Assert.Equal("[0, Dance1]", App.Print("Dance.dancer.0.anim.states"));
             App.Run("call GlobalControls.Play\ncall Dance.OnOff false\ncall Dance.OnOff true");
+            Assert.Equal("[0, Idle]", App.Print("Dance.dancer.0.anim.states"));
+            // The end of a recording of the beat stops it: the dancer switched back on stays idle.
+            App.Run("call GlobalControls.Play\ncall Record.ListenerStartStop\nwait 0.2\ncall Record.ListenerStartStop\ncall Dance.OnOff false\ncall Dance.OnOff true");
             Assert.Equal("[0, Idle]", App.Print("Dance.dancer.0.anim.states"));
         }
     }

@@ -19,6 +19,8 @@ namespace Tests
             App.Run($"call {save}.HelpButton false");
             Assert.Equal("Save Window Help", App.Print($"{save}.0"));
             Assert.Equal("(0.0, 0.0, 0.0)", App.Print(save + ".transform.position"));
+            App.Run($"mouse 100 100 down\nmouse 140 120 move\ncall {save}.OnDrag\nmouse 140 120 up");
+            Assert.Equal("(20.0, 10.0, 0.0)", App.Print(save + ".transform.position"));
 
             App.Run("call GlobalControls.importWindow.DockButton\nwait 1");
             Assert.Equal("Import Window", App.Print("GlobalControls.activeWindow"));
@@ -94,25 +96,23 @@ namespace Tests
             string Color(int i) => App.Print($"{content}.{i}.Image.color");
             string selected = App.Print(content + ".SelectManager.selected"), unselected = App.Print(content + ".SelectManager.unselected");
             Assert.Equal("AutoSaved", App.Print(content + ".1.name"));
-
-            App.Run($"call {content}.SelectManager.SetSelected {content}.3.transform");
+            string Tap(int i) => $"call {content}.{i}.Button.onClick.Invoke";
+            App.Run(Tap(3) + "\nwait 0.3");
             Assert.Equal(selected, Color(3));
             Assert.Equal("Okay Button", App.Print(content + ".SelectManager.okayButton"));
             Assert.Equal("1: Choose action | Import sample | Open project", App.Print("GlobalControls.importDrop"));
-            App.Run($"call {content}.SelectManager.SetSelected {content}.2.transform");
+            Assert.Equal("File Panel (inactive)", App.Print(content + ".3.ObjectAppear.someObject"));
+            App.Run("wait 0.1");
+            Assert.Equal("File Panel", App.Print(content + ".3.ObjectAppear.someObject"));
+            App.Run(Tap(2));
             Assert.Equal("2: Choose action | Import sample | Open project", App.Print("GlobalControls.importDrop"));
             Assert.Equal(unselected, Color(3));
-            App.Run($"call {content}.SelectManager.SetSelected {content}.2.transform");
+            App.Run(Tap(2));
             Assert.Equal(unselected, Color(2));
             Assert.Equal("Okay Button (inactive)", App.Print(content + ".SelectManager.okayButton"));
             App.Run($"call {content}.SelectManager.SetSelected {content}.1.transform");
             Assert.Equal(selected, Color(1));
             Assert.Equal("Okay Button (inactive)", App.Print(content + ".SelectManager.okayButton"));
-
-            App.Run($"call {content}.3.Button.onClick.Invoke\nwait 0.3");
-            Assert.Equal("File Panel (inactive)", App.Print(content + ".3.ObjectAppear.someObject"));
-            App.Run("wait 0.1");
-            Assert.Equal("File Panel", App.Print(content + ".3.ObjectAppear.someObject"));
             Assert.Equal("False", App.Print(content + ".3.Button.interactable"));
         }
     }

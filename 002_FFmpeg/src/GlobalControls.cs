@@ -116,6 +116,7 @@ public class GlobalControls : MonoBehaviour
     {
         bm.Stop();
         playButtonImage.sprite = playSprite;
+        isPlaying = false;
     }
 
     public void Undo()

@@ -167,9 +167,13 @@ namespace UnityEngine
         public static void Quit() { foreach (Behaviour b in Behaviours.ToList()) if (b.awoken) Send(b, "OnApplicationQuit"); }
         public static void Pause(bool paused) { foreach (Behaviour b in Behaviours.ToList()) if (b.awoken) Send(b, "OnApplicationPause", paused); }
 
+        /// <summary>The pointer's movement at the last mouse command: a pointer event's delta.</summary>
+        public static Vector2 MouseDelta { get; private set; }
+
         /// <summary>The pointer and button 0: a press on an object with a collider sends it OnMouseDown, a move with the button held OnMouseDrag.</summary>
         public static void Mouse(float x, float y, string action)
         {
+            MouseDelta = new Vector2(x, y) - (Vector2)Input.mousePosition;
             Input.mousePosition = new Vector3(x, y, 0);
             if (action == "down")
             {
