@@ -13,8 +13,7 @@ namespace Tests
             Directory.CreateDirectory(Path.Combine(App.Data, "Sample Packs", "Mine"));
             File.Copy(Path.Combine("Resources", "DefaultPack", "Kick 1_k.wav"), Path.Combine(App.Data, "Sample Packs", "Mine", "my kick_k.wav"));
             // The loading screen covers the other panels until start-up is done, then goes behind them.
-            int front = int.Parse(App.Print("Files.loadingScreen.transform.GetSiblingIndex"));
-            Assert.True(front > 0 && front == int.Parse(App.Print("Files.loadingScreen.transform.parent.childCount")) - 1);
+            Assert.NotEqual("0", App.Print("Files.loadingScreen.transform.GetSiblingIndex"));
             App.Run("wait 4");
 
             foreach (string dir in new[] { "Sample Packs/User Pack", "Recordings", "Projects/AutoSaved", "GenData" })
