@@ -33,8 +33,6 @@ namespace Player
         /// <summary>Loads the scene: builds it, then wakes every component as the engine does.</summary>
         public static void Build()
         {
-            System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
-            System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
             Engine.Reset();
             single.Clear(); Release.Clear(); Unset.Clear(); windows = null;
             Engine.BeginScene();

@@ -98,6 +98,10 @@ namespace Tests
         public void AGenreFileOfFewerThanSixLinesAsksForTheUpgradeOrSyncsWhenOwned()
         {
             App.Start();
+            // Mixed Genre with every genre file empty has nothing to draw from.
+            foreach (string genre in Directory.GetFiles(Path.Combine(App.Data, "GenData"))) File.WriteAllText(genre, "");
+            App.Run("set BeatMachine.genreDrop \"Mixed Genre\"\ncall BeatMachine.GenerateButton");
+            Assert.True(Scene.Get<BeatMachine>().IsPatternEmpty());
             string file = Path.Combine(App.Data, "GenData", "Trap.txt");
             File.WriteAllLines(file, WriteDrumGenre("Trap").Take(5));
             App.Run("set BeatMachine.genreDrop Trap\ncall BeatMachine.GenerateButton");

@@ -37,14 +37,20 @@ namespace Tests
         }
 
         [Fact]
-        public void VideoWithoutA360Mp4StaysLoading()
+        public void VideoWithoutA360Mp4StopsLoadingAndATapAsksAgain()
         {
             App.Start();
-            Directory.CreateDirectory(Path.Combine(HostSettings.VideoFolder, "tutorial-2"));
-            File.WriteAllText(Path.Combine(HostSettings.VideoFolder, "tutorial-2", "720.mp4"), "");
-            App.Run("call videoLoadOnStartup.turnOn\ncall " + Tutorial(1) + ".PlayPause\nwait 0.1\ncall " + Tutorial(1) + ".PlayPause");
-            Assert.Equal("Loading, please wait...", App.Print(Tutorial(1) + ".infoText"));
+            string folder = Path.Combine(HostSettings.VideoFolder, "tutorial-2");
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "720.mp4"), "");
+            App.Run("call videoLoadOnStartup.turnOn\ncall " + Tutorial(1) + ".PlayPause\nwait 0.1");
+            Assert.Equal("", App.Print(Tutorial(1) + ".infoText"));
+            Assert.Equal("▶", App.Print(Tutorial(1) + ".playButtonText"));
             Assert.False(Video(1).enabled);
+            File.WriteAllText(Path.Combine(folder, "360.mp4"), "");
+            App.Run("call " + Tutorial(1) + ".PlayPause\nwait 0.1");
+            Assert.EndsWith("tutorial-2/360.mp4", Video(1).m_strFileName);
+            Assert.True(Video(1).enabled && Video(1).playing);
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -20,6 +21,11 @@ namespace Tests
         [Fact]
         public void ASavedBeatWithEffectsAndTempoOpensIntoAClearedMachine()
         {
+            // On a device whose language writes decimal commas.
+            var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            comma.NumberFormat.NumberGroupSeparator = ".";
+            CultureInfo.CurrentCulture = comma;
             App.Start();
             App.Run(Kick + "\ncall BeatMachine.NextPattern\nwait 1\n" + Snare + "\nset BeatMachine.tempoSli 140\n"
                 + "set Effects.distSlider 0.5\nset Effects.channelChoice 2\nset Effects.echoWetSlider 0.4\nwait 1");
@@ -114,6 +120,36 @@ namespace Tests
             Assert.Equal(2, Directory.GetFileSystemEntries(Path.Combine(App.Data, "Projects")).Length);
             App.Run("call GlobalControls.Undo\nwait 1");
             Assert.Equal("BM-1, 0]0]0]0]0]0]120", App.Print("BeatMachine.SaveProject"));
+        }
+
+        [Fact]
+        public void TheSaveWindowWritesAProjectAfterAClosedSaveFirstAndAfterAnExport()
+        {
+            App.Start();
+            App.Run(Kick + "\nset GlobalControls.fileDrop \"New Project\"\nwait 1\ncall GlobalControls.newProjectDialog.1.Button.onClick.Invoke\nwait 1"
+                + "\ncall GlobalControls.saveWindow.WindowController.WorkAreaButton\nwait 1\nset GlobalControls.fileDrop \"Save Project\"\nwait 1");
+            SaveAs("kept");
+            Assert.Contains("Kick 1", App.Print("BeatMachine.Pattern2String"));
+
+            App.Run("set GlobalControls.fileDrop \"New Project\"\nwait 1\ncall GlobalControls.SaveProjectFirst false\n" + Snare
+                + "\nset GlobalControls.fileDrop \"Export (.wav)\"\nwait 1\nset GlobalControls.saveInput take\ncall GlobalControls.OkayButton\nwait 5.5"
+                + "\nset GlobalControls.fileDrop \"Save Project\"\nwait 1");
+            SaveAs("after export");
+            Assert.Contains("Snare 1", File.ReadAllText(Project("after export")));
+        }
+
+        [Fact]
+        public void AProjectWhoseUserSampleIsGoneOpensWithTheRest()
+        {
+            App.Start(startUp: false);
+            App.AddTone("hit.wav");
+            App.Run("wait 4\ncall BeatMachine.String2Pattern \"0#Kick 1$Kick,0" + Note + "]0#hit$User,4" + Note + "]0]0]0]0]120\"\nset GlobalControls.fileDrop \"Save Project As\"\nwait 1");
+            SaveAs("gone");
+            Assert.Contains("hit$User", File.ReadAllText(Project("gone")));
+            File.Delete(Path.Combine(App.Data, "Sample Packs", "User Pack", "hit.wav"));
+            App.Restart();
+            App.Run("wait 2");
+            Assert.Equal("0#Kick 1$Kick,0" + Note + "]0]0]0]0]0]120", App.Print("BeatMachine.Pattern2String"));
         }
 
         [Fact]

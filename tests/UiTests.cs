@@ -43,6 +43,27 @@ namespace Tests
             Assert.Equal("Work Area", App.Print(w3d + ".transform.parent"));
             Assert.Equal("(0.0, -20.0, 0.0)", App.Print(w3d + ".transform.position"));
             Assert.Equal("False", App.Print(w3d + ".IsFront"));
+            // Its canvas is ordered by hundredths of its distance to the camera (22.36).
+            Assert.Equal("2236", App.Print(w3d + ".0.Canvas.sortingOrder"));
+            // Hidden to the back and shown there, it hides again with no window below it.
+            App.Run($"call {w3d}.DockButton\nwait 1\ncall {w3d}.DockButton\nwait 1");
+            Assert.Equal("False", App.Print(w3d + ".active"));
+            Assert.Equal("none", App.Print("GlobalControls.activeWindow"));
+            Assert.Equal("(0.0, -20.0, 0.0)", App.Print(w3d + ".transform.position"));
+        }
+
+        [Fact]
+        public void SideBarWidensWhileATabIsOnAndNarrowsWhenNoneIs()
+        {
+            App.Start();
+            const string tab = "TimelineExpandWindow.togGroup.0.Toggle";
+            App.Run($"set {tab} true\nwait 1");
+            Assert.Equal("(140.0, 0.0)", App.Print("TimelineExpandWindow.rt.sizeDelta"));
+            App.Run($"set {tab} false\nwait 1");
+            Assert.Equal("(0.0, 0.0)", App.Print("TimelineExpandWindow.rt.sizeDelta"));
+            // Turned off before it has opened, it narrows again.
+            App.Run($"set {tab} true\nset {tab} false\nwait 1");
+            Assert.Equal("(0.0, 0.0)", App.Print("TimelineExpandWindow.rt.sizeDelta"));
         }
 
         [Fact]

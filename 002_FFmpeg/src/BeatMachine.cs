@@ -253,6 +253,8 @@ public class BeatMachine : MonoBehaviour {
 
 
 	IEnumerator ColorSignal(GameObject g, Color c) {
+		// A press during the flash's first colour leaves the running flash to end it.
+		if(g.GetComponent<Image>().color == c) yield break;
 		Color original = g.GetComponent<Image>().color;
 		g.GetComponent<Image>().color = c;
 		yield return new WaitForSeconds(0.2f);
@@ -2642,18 +2644,21 @@ public class BeatMachine : MonoBehaviour {
 	}
 
 	public void SelectActive() {
-		string before = Pattern2String();
+		// The cells this selects, as "i,j,i,j..."; pattern strings hold no selection.
+		List<string> cells = new List<string>();
 		for(int i = 0; i < rowSel.Length; i++) {
 			if(rowSel[i].isOn) {
 				for(int j = 0; j < 16; j++) {
 					if(patList[p].noteArr[i, j].active) {
+						if(!arr[i, j].tog.isOn) cells.Add(i + "," + j);
 						arr[i, j].tog.isOn = true;
 					}
 				}
 			}
 		}
-		string after = Pattern2String();
-		gc.UndoPush(String2Pattern, before, after);
+		if(cells.Count > 0) {
+			gc.UndoPush(UR_SelectActive, string.Join(",", cells.ToArray()) + "-wasOff", string.Join(",", cells.ToArray()) + "-wasOn");
+		}
 	}
 
 	public void UR_SelectActive(string arg) {
@@ -3261,6 +3266,8 @@ public class BeatMachine : MonoBehaviour {
 				string[] split = data[j].Split(new []{","}, System.StringSplitOptions.None);
 				string[] split2 = split[1].Split(new []{"_"}, System.StringSplitOptions.None);
 				Sample samp = GetSample(split[0]);
+				// A sample no longer in the packs leaves its notes out; the rest still loads.
+				if(samp == null) continue;
 				for(int k = 0; k < split2.Length; k++) {
 					string[] split3 = split2[k].Split(new []{":"}, System.StringSplitOptions.None);
 					Color acol = GetHSV(float.Parse(split3[4]), float.Parse(split3[3]), true);
@@ -3313,6 +3320,8 @@ public class BeatMachine : MonoBehaviour {
 					string[] split = data[j].Split(new []{","}, System.StringSplitOptions.None);
 					string[] split2 = split[1].Split(new []{"_"}, System.StringSplitOptions.None);
 					Sample samp = GetSample(split[0]);
+					// A sample no longer in the packs leaves its notes out; the rest still loads.
+					if(samp == null) continue;
 					for(int k = 0; k < split2.Length; k++) {
 						string[] split3 = split2[k].Split(new []{":"}, System.StringSplitOptions.None);
 						Color acol = GetHSV(float.Parse(split3[4]), float.Parse(split3[3]), true);
@@ -3696,6 +3705,10 @@ public class BeatMachine : MonoBehaviour {
 	/// itself.
 	/// </summary>
 	public void Generate(string genre) {
+		// With every genre file empty, Mixed Genre has no line to draw and would look forever.
+		if(genre.Equals("Mixed Genre") && genreDrop.options.FindIndex(1, o => File.ReadAllLines(Application.persistentDataPath + "/GenData/" + o.text + ".txt").Length > 0) < 0) {
+			return;
+		}
 		gc.Stop(false);
 		string[] original = new string[0];
 		if(!genre.Equals("Mixed Genre")) {
@@ -4156,7 +4169,7 @@ public class BeatMachine : MonoBehaviour {
 			extended = false;
 			scrollView.offsetMin = new Vector2(0,0);
 			helpDocsScrollView.offsetMin = new Vector2(0,0);
-			extendedImage.transform.rotation = new Quaternion(0,0,0,0);
+			extendedImage.transform.rotation = Quaternion.identity;
 		}
 	}
 

@@ -301,6 +301,9 @@ public class ClipData : MonoBehaviour, IBeginDragHandler, IEndDragHandler
      /// </summary>
      public void placeAtPos(int value, int chanNum)
     {
+        // A clip made this frame has not run Start yet, so its limits are set here too.
+        clipfrontLimit = startOffset;
+        clipbackLimit = (int)clipslide.maxValue - startOffset;
 
         if(chanNum == 1)
         {
@@ -463,8 +466,8 @@ public class ClipData : MonoBehaviour, IBeginDragHandler, IEndDragHandler
         posIfInChan = posIfInChan - (int)(falseHandleRatio*GetComponent<AudioSource>().clip.samples);
 
         // Height bands choose the track: above 50 is track 1, -25 to 50 is track 2, -100 to -25 is
-        // track 3, and below -100 is track 4. A height of exactly 50, -25 or -100 matches no band,
-        // so no track is joined, but the undo step still runs.
+        // track 3, and below -100 is track 4; a height of exactly 50, -25 or -100 joins the band
+        // below it.
         if(gameObject.transform.localPosition.y > 50)
         {
             channelNum = 1;
@@ -643,7 +646,7 @@ public class ClipData : MonoBehaviour, IBeginDragHandler, IEndDragHandler
         }
 
 
-        else if(gameObject.transform.localPosition.y < 50 && gameObject.transform.localPosition.y > -25)
+        else if(gameObject.transform.localPosition.y <= 50 && gameObject.transform.localPosition.y > -25)
         {
             channelNum = 2;
             channel2.GetComponent<ChannelManager>().clips.Add(gameObject);
@@ -801,7 +804,7 @@ public class ClipData : MonoBehaviour, IBeginDragHandler, IEndDragHandler
             }
         }
             
-        else if(gameObject.transform.localPosition.y < -25 && gameObject.transform.localPosition.y > -100)
+        else if(gameObject.transform.localPosition.y <= -25 && gameObject.transform.localPosition.y > -100)
         {
             channelNum = 3;
             channel3.GetComponent<ChannelManager>().clips.Add(gameObject);
@@ -957,7 +960,7 @@ public class ClipData : MonoBehaviour, IBeginDragHandler, IEndDragHandler
             }
         }
         
-        else if(gameObject.transform.localPosition.y < -100)
+        else if(gameObject.transform.localPosition.y <= -100)
         {
            
             channelNum = 4;

@@ -1115,14 +1115,14 @@ public class Effects : MonoBehaviour {
 			} else if (x == 9) { //CAVE
 				dryLevel = 0;
 				room = -1000;
-				roomHF = -500;
+				roomHF = 0;
 				roomLF = 0;
-				decayTime = 3.92f;
-				decayHFRatio = .7f;
-				reflectionsLevel = -1230;
+				decayTime = 2.91f;
+				decayHFRatio = 1.3f;
+				reflectionsLevel = -602;
 				reflectionsDelay = 0;
-				reverbLevel = -2;
-				reverbDelay = .029f;
+				reverbLevel = -302;
+				reverbDelay = .022f;
 				HFReference = 5000;
 				LFReference = 250;
 				diffusion = 100;

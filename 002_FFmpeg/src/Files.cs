@@ -121,6 +121,9 @@ public class Files : MonoBehaviour
         int diArrMatcher = packs.Count - diArr.Length;
         for (int i = 0; i < diArr.Length; i++)
         {
+            // The pack's samples leave the type lists too, as LoadClips adds them there again.
+            foreach (List<Sample> typeList in new List<Sample>[] { kicks, snares, hats, toms, claps, percs, synths, tones, vocals, cymbals, others, users })
+                typeList.RemoveAll(packs[diArrMatcher].samps.Contains);
             packs[diArrMatcher].samps.Clear();
             LoadClips(i, diArrMatcher);
             diArrMatcher++;
@@ -159,7 +162,7 @@ public class Files : MonoBehaviour
     }
     IEnumerator LoadClip2Pack(FileInfo file, int packNum)
     {
-        using (UnityWebRequest www = UnityWebRequestMultimedia.GetAudioClip("file://" + Application.persistentDataPath + "/Sample Packs/" + packs[packNum].name + "/" + file.Name, AudioType.WAV))
+        using (UnityWebRequest www = UnityWebRequestMultimedia.GetAudioClip("file://" + file.FullName, AudioType.WAV))
         {
             yield return www.Send();
             if (!string.IsNullOrEmpty(www.error))

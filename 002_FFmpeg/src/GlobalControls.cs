@@ -45,6 +45,9 @@ public class GlobalControls : MonoBehaviour
     void Awake()
     {
         logger.logEnabled = false;
+        // Projects and undo steps write numbers with '.' between commas, so they are written and
+        // read the same whatever the device's language.
+        System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
     }
 
     public void FileOptions(int x)
@@ -52,6 +55,9 @@ public class GlobalControls : MonoBehaviour
         // Index 0 is the resting entry the dropdown is reset to, so selecting it does nothing.
         if (x != 0)
         {
+            // A menu choice starts afresh: a "save first" whose name dialog was closed no longer
+            // clears the song at the next save.
+            needsNewProject = false;
             if (fileDrop.options[fileDrop.value].text.Equals("Save Project")) Save();
 
             else if (fileDrop.options[fileDrop.value].text.Equals("Save Project As"))
@@ -212,6 +218,8 @@ public class GlobalControls : MonoBehaviour
         if (currentProjectName.Equals(string.Empty) || currentProjectName.Equals("untitled"))
         {
             Debug.Log("SaveNoName");
+            // The save window's OK writes a project, whatever opened the window last.
+            ready2Export = false;
             // this game object should be the dialog your filemanager opens from when saving
             saveWindow.GetComponent<WindowController>().WorkAreaButton();
         }
@@ -229,7 +237,7 @@ public class GlobalControls : MonoBehaviour
 
     public void OkayButton()
     {
-        // ready2Export is set by the menu choice that opened the shared save window, deciding
+        // ready2Export is set by the menu choice or Save that opened the shared save window, deciding
         // whether OK exports audio or writes a project.
         if (ready2Export)
         {
@@ -284,6 +292,8 @@ public class GlobalControls : MonoBehaviour
 
     private IEnumerator ColorSignal(GameObject g, Color c)
     {
+        // A press during the flash's first colour leaves the running flash to end it.
+        if (g.GetComponent<Image>().color == c) yield break;
         Color original = g.GetComponent<Image>().color;
         g.GetComponent<Image>().color = c;
         yield return new WaitForSeconds(0.2f);

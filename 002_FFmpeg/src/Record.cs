@@ -65,6 +65,8 @@ public class Record : MonoBehaviour
 
     public void ImportToBeatMachine()
     {
+        // Nothing recorded or chosen yet: there is no file to copy.
+        if (currentAsrc.clip == null) return;
         if(!string.IsNullOrEmpty(importFileName.text))
         {
             // Example: name "kick1" with type index 1 gives ".../Sample Packs/User
@@ -107,6 +109,8 @@ public class Record : MonoBehaviour
     /// </summary>
     IEnumerator ColorSignal(GameObject g, Color c)
     {
+        // A press during the flash's first colour leaves the running flash to end it.
+        if (g.GetComponent<Image>().color == c) yield break;
         Color original = g.GetComponent<Image>().color;
         g.GetComponent<Image>().color = c;
         yield return new WaitForSeconds(0.2f);
@@ -175,7 +179,7 @@ public class Record : MonoBehaviour
 
     public void Share()
     {
-        if (currentAsrc != null)
+        if (currentAsrc != null && currentAsrc.clip != null)
         {
             // Shares the WAV saved under Recordings with the current clip's name, as audio/wav.
             NativeShare.Share("Made with Velviren Beat Machine", null, Application.persistentDataPath + "/Recordings/" + currentAsrc.clip.name + ".wav", string.Empty, "audio/wav", true, string.Empty);
@@ -290,8 +294,7 @@ public class Record : MonoBehaviour
         // Example: a 125 s clip shows "00:00 / 2:05".
         tracklength = myClips[val - 1].length;
         string floorMinutes = Mathf.Floor(tracklength / 60).ToString("0");
-        // "00" rounds, so a remainder of 59.6 s shows as "60".
-        string floorSeconds = (tracklength % 60).ToString("00");
+        string floorSeconds = Mathf.Floor(tracklength % 60).ToString("00");
         audTime.text = "00:00 / " + floorMinutes + ":" + floorSeconds;
         info.text = "Stopped playback.";
         playButtonText.text = "Play";
@@ -400,7 +403,7 @@ public class Record : MonoBehaviour
         {//updare the recording time
             MicTime += Time.deltaTime;
             string floorMinutes = Mathf.Floor(MicTime / 60).ToString("0");
-            string floorSeconds = (MicTime % 60).ToString("00");
+            string floorSeconds = Mathf.Floor(MicTime % 60).ToString("00");
             audTime.text = floorMinutes + ":" + floorSeconds;
 
             //save the recording after about 24 mind
@@ -428,9 +431,9 @@ public class Record : MonoBehaviour
         {//if we are currently playing a loaded clip
             currentTrackTime = currentAsrc.time;
             string floorMinutes = Mathf.Floor(tracklength / 60).ToString("0");
-            string floorSeconds = (tracklength % 60).ToString("00");
+            string floorSeconds = Mathf.Floor(tracklength % 60).ToString("00");
             string floorMinutesCurrent = Mathf.Floor(currentTrackTime / 60).ToString("0");
-            string floorSecondsCurrent = (currentTrackTime % 60).ToString("00");
+            string floorSecondsCurrent = Mathf.Floor(currentTrackTime % 60).ToString("00");
             audTime.text = floorMinutesCurrent + ":" + floorSecondsCurrent + " / " + floorMinutes + ":" + floorSeconds;
         }
 
@@ -517,9 +520,9 @@ public class Record : MonoBehaviour
 
                 currentTrackTime = currentAsrc.time;
                 string floorMinutes = Mathf.Floor(tracklength / 60).ToString("0");
-                string floorSeconds = (tracklength % 60).ToString("00");
+                string floorSeconds = Mathf.Floor(tracklength % 60).ToString("00");
                 string floorMinutesCurrent = Mathf.Floor(currentTrackTime / 60).ToString("0");
-                string floorSecondsCurrent = (currentTrackTime % 60).ToString("00");
+                string floorSecondsCurrent = Mathf.Floor(currentTrackTime % 60).ToString("00");
                 audTime.text = floorMinutesCurrent + ":" + floorSecondsCurrent + " / " + floorMinutes + ":" + floorSeconds;
             }
         }

@@ -20,9 +20,8 @@ public class SpaceManager : MonoBehaviour
             {
 
                 float dist = Vector3.Distance(transform.GetChild(i).transform.position, Camera.main.transform.position);
-                // The cast comes before the multiply, so distances 2.0 to 2.99 all get 200 and
-                // ties can occur.
-                transform.GetChild(i).GetChild(0).GetComponent<Canvas>().sortingOrder = (int)dist * 100;
+                // Hundredths of a unit, so distances 2.2 and 2.7 get 220 and 270.
+                transform.GetChild(i).GetChild(0).GetComponent<Canvas>().sortingOrder = (int)(dist * 100);
             }
         
     }

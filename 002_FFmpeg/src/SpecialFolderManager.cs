@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Holds separate button lists for PC and mobile; at start, only the PC buttons are hidden.
+/// Holds separate button lists for PC and mobile; at start, the other platform's buttons are hidden.
 /// </summary>
 public class SpecialFolderManager : MonoBehaviour
 {
@@ -14,8 +14,8 @@ public class SpecialFolderManager : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-            // Runs on every platform; MobileButtons is never changed here.
-            foreach (GameObject g in PcButtons)
+            // A phone hides the PC buttons, any other platform the mobile ones.
+            foreach (GameObject g in Application.isMobilePlatform ? PcButtons : MobileButtons)
             {
                 g.SetActive(false);
             }

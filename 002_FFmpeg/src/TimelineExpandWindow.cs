@@ -25,6 +25,9 @@ public class TimelineExpandWindow : MonoBehaviour {
 
 	IEnumerator ExpandCoroutine(bool open)
 	{
+		// Set as the animation starts, so a toggle turned off (or on again) before it ends starts
+		// the way back.
+		expanded = open;
 		if (open) {
 			int sizeAdj = 0;
 			// posAdj goes 30 to 60 in steps of 5, so it reaches 60 on the sixth of the seven
@@ -42,7 +45,6 @@ public class TimelineExpandWindow : MonoBehaviour {
 				timelineWindowRect.offsetMin = new Vector2 (sizeAdj - 0, 0);
 				yield return new WaitForFixedUpdate ();
 			}
-			expanded = true;	
 		} else {
 			int sizeAdj = 140;
 			int posAdj =  60;
@@ -58,7 +60,6 @@ public class TimelineExpandWindow : MonoBehaviour {
 			}
 			// Forces the resting position of 30 whatever the loop left behind.
 			rt.anchoredPosition = new Vector2 (30, 0);
-			expanded = false;
 		}
 	}
 

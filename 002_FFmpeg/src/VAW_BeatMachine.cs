@@ -254,6 +254,8 @@ public class VAW_BeatMachine : MonoBehaviour
     /// </summary>
     IEnumerator ColorSignal(GameObject g, Color c)
     {
+        // A press during the flash's first colour leaves the running flash to end it.
+        if (g.GetComponent<Image>().color == c) yield break;
         Color original = g.GetComponent<Image>().color;
         g.GetComponent<Image>().color = c;
         yield return new WaitForSeconds(0.2f);
@@ -2742,7 +2744,9 @@ public class VAW_BeatMachine : MonoBehaviour
                 }
             } 
         }
-        gc.UndoPush(new UndoRedo.Function(UR_Mute), string.Join(",", arg.ToArray()), string.Join(",", arg.ToArray()));
+        if (arg.Count > 0) {
+            gc.UndoPush(new UndoRedo.Function(UR_Mute), string.Join(",", arg.ToArray()), string.Join(",", arg.ToArray()));
+        }
     }
 
     public bool IsAnyRowSelected() {
@@ -2953,19 +2957,22 @@ public class VAW_BeatMachine : MonoBehaviour
     }
 
     public void SelectActive() {
-        string undoArg = Pattern2String();
+        // The cells this selects, as "i,j,i,j..."; pattern strings hold no selection.
+        List<string> cells = new List<string>();
         for (int i = 0; i < rowSel.Length; i++)
         {
             if (rowSel[i].isOn) {
                 for (int j = 0; j < 16; j++) {
                     if (patList[p].noteArr[i, j].active) {
+                        if (!arr[i, j].tog.isOn) cells.Add(i + "," + j);
                         arr[i, j].tog.isOn = true;
                     }
                 }
             }
         }
-        string redoArg = Pattern2String();
-        gc.UndoPush(new UndoRedo.Function(String2Pattern), undoArg, redoArg);
+        if (cells.Count > 0) {
+            gc.UndoPush(new UndoRedo.Function(UR_SelectActive), string.Join(",", cells.ToArray()) + "-wasOff", string.Join(",", cells.ToArray()) + "-wasOn");
+        }
     }
 
 
@@ -3144,9 +3151,10 @@ public class VAW_BeatMachine : MonoBehaviour
                 copyRow = copyRow + Pattern2StringRow(i) + "xR";
             }
         }
-        // Takes off the final "xR" separator. When no row is selected, copyRow is empty and
-        // Remove(-2) throws.
-        copyRow = copyRow.Remove(copyRow.Length - 2);
+        // Takes off the final "xR" separator.
+        if (copyRow.Length >= 2) {
+            copyRow = copyRow.Remove(copyRow.Length - 2);
+        }
     }
 
     public void PasteRow() {
@@ -3405,7 +3413,9 @@ public class VAW_BeatMachine : MonoBehaviour
                 }
             }
         }
-        gc.UndoPush(new UndoRedo.Function(UR_SelectNone), string.Join(",", arg.ToArray()), "none");
+        if (arg.Count > 0) {
+            gc.UndoPush(new UndoRedo.Function(UR_SelectNone), string.Join(",", arg.ToArray()), "none");
+        }
     }
     
     public void UR_SelectNone(string arg) {
@@ -3658,6 +3668,8 @@ public class VAW_BeatMachine : MonoBehaviour
                 string[] helper = arr[j].Split(',');
                 string[] info = helper[1].Split('_');
                 Sample s = GetSample(helper[0]);
+                // A sample no longer in the packs leaves its notes out; the rest still loads.
+                if (s == null) continue;
                 for (int k = 0; k < info.Length; k++)
                 {
                     string[] ndv = info[k].Split(':');
@@ -3729,7 +3741,8 @@ public class VAW_BeatMachine : MonoBehaviour
                     string[] helper = arr[j].Split(',');
                     string[] info = helper[1].Split('_');
                     Sample s = GetSample(helper[0]);
-                    
+                    // A sample no longer in the packs leaves its notes out; the rest still loads.
+                    if (s == null) continue;
                         for (int k = 0; k < info.Length; k++) {
                         string[] ndv = info[k].Split(':');
                         Color c = GetHSV(float.Parse(ndv[4]), float.Parse(ndv[3]), true);
@@ -4142,6 +4155,10 @@ public class VAW_BeatMachine : MonoBehaviour
     /// </summary>
     public void Generate(string genre)  
     {
+        // With every genre file empty, Mixed Genre has no line to draw and would look forever.
+        if (genre.Equals("Mixed Genre") && genreDrop.options.FindIndex(1, o => System.IO.File.ReadAllLines(Application.persistentDataPath + "/GenData/" + o.text + ".txt").Length > 0) < 0) {
+            return;
+        }
         gc.Stop(false);
         string[] lines = new string[0];
         if (!genre.Equals("Mixed Genre")) {         
@@ -4329,7 +4346,9 @@ public class VAW_BeatMachine : MonoBehaviour
             if (rowSel[i].isOn) {
                 string newRow = GetRowInfo(i, false);
                 ClearRow(i);
-                float tempo = AugmentRow(newRow, i, false);
+                if (!newRow.Equals("blank")) {
+                    float tempo = AugmentRow(newRow, i, false);
+                }
             }
         }
         string redoArg = Pattern2String();
@@ -4668,7 +4687,7 @@ public class VAW_BeatMachine : MonoBehaviour
         } else {
             extended = false;
             scrollView.offsetMin = new Vector2(0, 0);
-            extendedImage.transform.rotation = new Quaternion(0, 0, 0, 0);     
+            extendedImage.transform.rotation = Quaternion.identity;     
         }
     }
     public RectTransform timeMarker;

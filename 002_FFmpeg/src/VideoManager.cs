@@ -30,8 +30,7 @@ public class VideoManager : MonoBehaviour {
 		List<VideoInfo> videoInfos = resolver.videoInfos;
 		foreach (VideoInfo info in videoInfos) {
 			print (info.VideoType + " - " + info.Resolution);
-			// Takes only the first MP4 stream at 360p; if there is none, nothing is ever set and
-			// loading stays true.
+			// Takes only the first MP4 stream at 360p.
 			if (info.VideoType == VideoType.Mp4 && info.Resolution == 360) {
 				// If the video has been marked for decryption then call the decipher method on it.
 				if (info.RequiresDecryption) {
@@ -40,10 +39,14 @@ public class VideoManager : MonoBehaviour {
 				} else {
 					DecryptionFinished (info.DownloadUrl);
 				}
-				break;
+				return;
 			}
 
 		}
+		// No 360p MP4: loading ends, so the next tap asks again.
+		loading = false;
+		playButtonText.text = "▶";
+		infoText.text = string.Empty;
 	}
 
 	public void DecryptionFinished(string url)

@@ -69,7 +69,7 @@ public class Window3D : MonoBehaviour
     //coroutines
     void Start()
     {
-        StartCoroutine(HideIE());
+        StartCoroutine("HideIE");
 
     }
 
@@ -136,7 +136,7 @@ public class Window3D : MonoBehaviour
             if (active)
             {
                 active = false;
-                StartCoroutine(HideIE());
+                StartCoroutine("HideIE");
             }
             else
             {
@@ -151,7 +151,7 @@ public class Window3D : MonoBehaviour
         active = false;
         if (gc.importWindow != null) //not visualizer
         {
-            if (!transform.parent.GetChild(transform.GetSiblingIndex() - 1).GetComponent<Window3D>().active)
+            if (transform.GetSiblingIndex() == 0 || !transform.parent.GetChild(transform.GetSiblingIndex() - 1).GetComponent<Window3D>().active)
             {
                 gc.activeWindow = "none";
             }
@@ -160,7 +160,7 @@ public class Window3D : MonoBehaviour
                 gc.activeWindow = transform.parent.GetChild(transform.GetSiblingIndex() - 1).name; //activate go below
             }
         }
-        StartCoroutine(HideIE());
+        StartCoroutine("HideIE");
         transform.SetSiblingIndex(0); //move behind set
     }
 
@@ -186,7 +186,7 @@ public class Window3D : MonoBehaviour
     public void Show()
     {
         active = true;
-        StartCoroutine(ShowIE());
+        StartCoroutine("ShowIE");
     }
 
     IEnumerator ShowIE()

@@ -46,7 +46,7 @@ public class WindowController : MonoBehaviour {
         // Waits 0.6 s before the first hide so the show and hide rects settle in the layout first;
         // every panel starts hidden.
         yield return new WaitForSeconds(.6f);
-        StartCoroutine(HideIE());
+        StartCoroutine("HideIE");
     }
 
 	public bool IsFront()
@@ -118,7 +118,7 @@ public class WindowController : MonoBehaviour {
 			moving = true;
 			if(active){
 				active = false;
-				StartCoroutine (HideIE ());
+				StartCoroutine ("HideIE");
 			}else{
 				Show ();
 			}
@@ -135,7 +135,7 @@ public class WindowController : MonoBehaviour {
 			}else{
 				gc.activeWindow = transform.parent.GetChild(transform.GetSiblingIndex()-1).gameObject.name;
 			}
-			StartCoroutine (HideIE ());
+			StartCoroutine ("HideIE");
 			// After the new front panel is recorded, this panel goes to the back.
 			transform.SetSiblingIndex (0);
 	}
@@ -167,7 +167,7 @@ public class WindowController : MonoBehaviour {
 	public void Show()
 	{
 			active = true;
-			StartCoroutine (ShowIE ());
+			StartCoroutine ("ShowIE");
 	}
 
 	IEnumerator ShowIE()

@@ -53,6 +53,7 @@ namespace UnityEngine
         public static string persistentDataPath => HostSettings.DataPath;
         public static NetworkReachability internetReachability => HostSettings.Online ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        public static bool isMobilePlatform => false;
         /// <summary>The host opens the address; here it is printed.</summary>
         public static void OpenURL(string url) => Console.WriteLine("OpenURL " + url);
         public static void Quit() => Engine.Quit();
