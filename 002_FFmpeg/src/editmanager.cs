@@ -287,7 +287,10 @@ public class editmanager : MonoBehaviour {
     /// </summary>
     public void pasteLastSelClip()
     {
-        pasterImport(copyClip);
+        if (copyClip != null)
+        {
+            pasterImport(copyClip);
+        }
     }
 
     public void toucherDown(float offset)
