@@ -35,7 +35,7 @@ public class BeatMachine : MonoBehaviour {
 	private int x;
 	private float bpm = 120f;
 	public bool running;
-	private float fullNote;
+	private float stepLength;
 	private double delay;
 
 	/// <summary>
@@ -53,7 +53,7 @@ public class BeatMachine : MonoBehaviour {
 	public Toggle createModeTog;
 	public Toggle loadSoundTog;
 	private bool pointerWasDown;
-	private int udCount;
+	private int blinkCount;
 	public Button playOnBut;
 	private int playChoice;
 	public Toggle glitch;
@@ -241,12 +241,12 @@ public class BeatMachine : MonoBehaviour {
 	/// </summary>
 	void LoadSoundColorToggle() {
 		if(loadSoundTog.isOn) {
-			udCount++;
-			if(udCount == 20) {
+			blinkCount++;
+			if(blinkCount == 20) {
 				loadSoundTog.transform.GetChild(0).GetChild(0).GetComponent<Image>().color = Color.gray;
-			} else if(udCount > 40) {
+			} else if(blinkCount > 40) {
 				loadSoundTog.transform.GetChild(0).GetChild(0).GetComponent<Image>().color = Color.white;
-				udCount = 0;
+				blinkCount = 0;
 			}
 		} 
 	}
@@ -330,18 +330,18 @@ public class BeatMachine : MonoBehaviour {
 			CreateEventMoveMarker(nextEventTime16, x);
 			// Length of a 16th note in seconds: 30 / bpm is half a beat, and at 120 bpm that gives
 			// 0.25 s.
-			fullNote = 30f / bpm;
+			stepLength = 30f / bpm;
 			for(int i = 0; i < rowSel.Length; i++) {
 				if(patList[p].noteArr[i, x].asrc.clip != null && !mute[i]) {
 					// Start time is the step time, plus the row's swing shift as a fraction of the
 					// step, plus the note's nudge in seconds.
-					patList[p].noteArr[i, x].asrc.PlayScheduled(nextEventTime16 + fullNote * patList[p].shift[i] + patList[p].noteArr[i, x].nudge);
+					patList[p].noteArr[i, x].asrc.PlayScheduled(nextEventTime16 + stepLength * patList[p].shift[i] + patList[p].noteArr[i, x].nudge);
 					// A length of 24.3 or more means play to the end; a shorter note gets a kill
 					// event.
 					if(patList[p].noteArr[i, x].length < 24.3f) {
 						// The length unit is 15 / bpm seconds, which is half a 16th step. At 120
 						// bpm, length 4 adds 0.5 s.
-						float killTime = fullNote * patList[p].shift[i] 
+						float killTime = stepLength * patList[p].shift[i] 
 						+ patList[p].noteArr[i, x].nudge + patList[p].noteArr[i, x].length * 15 / bpm;
 						// The fade starts 0.13 s early, since FixedUpdate needs several ticks to
 						// bring the volume to zero.
@@ -357,10 +357,10 @@ public class BeatMachine : MonoBehaviour {
 							// them over two steps. For example, roll 4 at 120 bpm and speed 1 puts
 							// hits at 0, 0.0625, 0.125 and 0.1875 s.
 							rolling.PlayScheduled(nextEventTime16 + (30f / bpm) * ((float)j / rollCount) * patList[p].noteArr[i, x].rollSpeed + 
-							fullNote * patList[p].shift[i] + patList[p].noteArr[i, x].nudge);
+							stepLength * patList[p].shift[i] + patList[p].noteArr[i, x].nudge);
 							if(patList[p].noteArr[i, x].length < 24.3f) {
 								float killTime = (30f / bpm) * ((float)j / rollCount) * patList[p].noteArr[i, x].rollSpeed + 
-								fullNote * patList[p].shift[i] + patList[p].noteArr[i, x].nudge
+								stepLength * patList[p].shift[i] + patList[p].noteArr[i, x].nudge
 								+ patList[p].noteArr[i, x].length * 15 / bpm;
 								CreateEventKillRoll(nextEventTime16 + killTime - 0.13f, i, rollIndex);
 							}
@@ -368,7 +368,7 @@ public class BeatMachine : MonoBehaviour {
 						}						
 						
 					}
-					delay = nextEventTime16 + fullNote * patList[p].shift[i] + patList[p].noteArr[i, x].nudge;
+					delay = nextEventTime16 + stepLength * patList[p].shift[i] + patList[p].noteArr[i, x].nudge;
 					CreateEventScale(delay, i, x);
 				}
 			}
@@ -411,28 +411,23 @@ public class BeatMachine : MonoBehaviour {
 	}
 
 	public void CreateEventScale(double time, int i, int j) {
-		BM_TimeEvent temp = new BM_TimeEvent(time, i, j, p);
-		eventScale.Add(temp);
+		eventScale.Add(new BM_TimeEvent(time, i, j, p));
 	}
 
 	public void CreateEventMoveMarker(double time, int j) {
-		BM_TimeEvent temp = new BM_TimeEvent(time, 0, j, p);
-		moveMarker.Add(temp);
+		moveMarker.Add(new BM_TimeEvent(time, 0, j, p));
 	}
 
 	public void CreateFade(AudioSource asrc, float returnVol) {
-		BM_Fade temp = new BM_Fade(asrc, returnVol);
-		fadingSources.Add(temp);
+		fadingSources.Add(new BM_Fade(asrc, returnVol));
 	}
 
 	public void CreateEventKillNote(double time, int i, int j) {
-		BM_TimeEvent temp = new BM_TimeEvent(time, i, j, p);
-		eventKillNote.Add(temp);
+		eventKillNote.Add(new BM_TimeEvent(time, i, j, p));
 	}
 
 	public void CreateEventKillRoll(double time, int i, int j) {
-		BM_TimeEvent temp = new BM_TimeEvent(time, i, j, p);
-		eventKillRoll.Add(temp);
+		eventKillRoll.Add(new BM_TimeEvent(time, i, j, p));
 	}
 
 
@@ -1953,28 +1948,28 @@ public class BeatMachine : MonoBehaviour {
 	/// Turns a slider value into a playback pitch ratio for the current tuning. Slider 12 under
 	/// equal tuning gives about 2.0.
 	/// </summary>
-	public float GetCorrectPitch(float p) {
+	public float GetCorrectPitch(float pitch) {
 		if(tuningDrop.options[tuningDrop.value].text.Equals("Just Tuning")) {
-			float snapped = CheckScales((int)p);
-			p = GetJustPitch(snapped);
+			float snapped = CheckScales((int)pitch);
+			pitch = GetJustPitch(snapped);
 		} else if(tuningDrop.options[tuningDrop.value].text.Equals("Precise Tuning")) {
-			p = Mathf.Pow(1.05946f, p);
+			pitch = Mathf.Pow(1.05946f, pitch);
 		} else {
-			float snapped = CheckScales((int)p);
-			p = Mathf.Pow(1.05946f, snapped);
+			float snapped = CheckScales((int)pitch);
+			pitch = Mathf.Pow(1.05946f, snapped);
 		}
-		return p;
+		return pitch;
 	}
 
 	/// <summary>
 	/// The hue is the pitch ratio divided by 4, so the wheel spans ratios from 0 to 4 and wraps
 	/// above that. Alpha carries the level.
 	/// </summary>
-	public Color GetHSV(float p, float l, bool noConvert = false) {
+	public Color GetHSV(float pitch, float l, bool noConvert = false) {
 		if(!noConvert) {
-			p = GetCorrectPitch(p);
+			pitch = GetCorrectPitch(pitch);
 		}
-		Color col = Color.HSVToRGB(p / 4f, .18f, 1f);
+		Color col = Color.HSVToRGB(pitch / 4f, .18f, 1f);
 		col.a = l;
 		return col;
 	}
@@ -2097,7 +2092,7 @@ public class BeatMachine : MonoBehaviour {
 	public void ByPackOrType(bool x) {
 		// Restores firstTimeDrop after the dropdown changes, so rebuilding it does not count as a
 		// user pick.
-		bool storeIt = firstTimeDrop;
+		bool savedFirstTimeDrop = firstTimeDrop;
 		beatMachDrop.value = 0;
 		if(x) {
 			beatMachDrop.ClearOptions();
@@ -2125,7 +2120,7 @@ public class BeatMachine : MonoBehaviour {
 
 			beatMachDrop.transform.GetChild(0).GetComponent<Text>().text = beatMachDrop.options[0].text;
 		}
-		firstTimeDrop = storeIt;
+		firstTimeDrop = savedFirstTimeDrop;
 		PackChoiceDropdown(0);
 	}
 
@@ -2223,8 +2218,7 @@ public class BeatMachine : MonoBehaviour {
 		string before = beatMachDrop.value + "," + sampSli.value + "," + panSli.value + "," + pitchSli.value + "," + levelSli.value;
 
 
-		List<Dropdown.OptionData> drop = beatMachDrop.options;
-		beatMachDrop.value = Random.Range(0, drop.Count);
+		beatMachDrop.value = Random.Range(0, beatMachDrop.options.Count);
 		sampSli.value = Random.Range(sampSli.minValue, sampSli.maxValue);
 		panSli.value = Random.Range(panSli.minValue, panSli.maxValue);
 		pitchSli.value = Random.Range(pitchSli.minValue, pitchSli.maxValue);
@@ -3117,8 +3111,7 @@ public class BeatMachine : MonoBehaviour {
 			}
 
 			if(!data[0].Equals("")) {
-				string[] delete1 = new []{"-"};
-				string[] delete = data[0].Split(delete1, System.StringSplitOptions.None);
+				string[] delete = data[0].Split(new []{"-"}, System.StringSplitOptions.None);
 				for(int i = 0; i < delete.Length; i += 2) {
 					patList[p].noteArr[int.Parse(delete[i]), int.Parse(delete[i + 1])].Delete();
 					arr[int.Parse(delete[i]), int.Parse(delete[i + 1])].Reset();
@@ -3374,12 +3367,11 @@ public class BeatMachine : MonoBehaviour {
 		if(sample.Count > 0) {
 			pattern = pattern + tempoSli.value + "#" + patList[p].shift[i] + "";
 			for(int j = 0; j < sample.Count; j++) {
-				string[] one = new []{","};
-				string[] one1 = sample[j].Split(one, System.StringSplitOptions.None);
+				string[] clipAndType = sample[j].Split(new []{","}, System.StringSplitOptions.None);
 				if(generation) {
-					pattern += "#" + one1[1] + ",";
+					pattern += "#" + clipAndType[1] + ",";
 				} else {
-					pattern = pattern + "#" + one1[0] + "$" + one1[1] + ",";
+					pattern = pattern + "#" + clipAndType[0] + "$" + clipAndType[1] + ",";
 				}
 				
 				for(int k = 0; k < 16; k++) {
@@ -3514,24 +3506,24 @@ public class BeatMachine : MonoBehaviour {
 	/// </summary>
 	public void AddTempoToGenre(string genre) {
 		string[] original = File.ReadAllLines(Application.persistentDataPath + "/GenData/" + genre + ".txt");
-		float x = 120f;
+		float tempo = 120f;
 		for(int i = 0; i < original.Length; i++) {
 			if(genre.Equals("HipHop")) {
-				x = Random.Range(85f, 120f);
+				tempo = Random.Range(85f, 120f);
 			} else if(genre.Equals("House")) {
-				x = Random.Range(110f, 130f);
+				tempo = Random.Range(110f, 130f);
 			} else if(genre.Equals("Trap")) {
-				x = Random.Range(110f, 150f);
+				tempo = Random.Range(110f, 150f);
 			} else if(genre.Equals("IDM")) {
-				x = Random.Range(90f, 190f);
+				tempo = Random.Range(90f, 190f);
 			} else if(genre.Equals("Footwork")) {
-				x = Random.Range(145f, 165f);
+				tempo = Random.Range(145f, 165f);
 			} else if(genre.Equals("Drum & Bass")) {
-				x = Random.Range(160f, 195f);
+				tempo = Random.Range(160f, 195f);
 			} else if(genre.Equals("Random")) {
-				x = Random.Range(80f, 200f);
+				tempo = Random.Range(80f, 200f);
 			}
-			original[i] = x.ToString("F0") + "#" + original[i];
+			original[i] = tempo.ToString("F0") + "#" + original[i];
 			
 		}
 		using (File.CreateText(Application.persistentDataPath + "/GenData/" + genre + ".txt")){
@@ -3626,30 +3618,28 @@ public class BeatMachine : MonoBehaviour {
 		if(prev == null || prev.Equals("blank")) {
 			return false;
 		}
-		List<string> next1 = new List<string>();
-		List<string> prev1 = new List<string>();
+		List<string> nextTypes = new List<string>();
+		List<string> prevTypes = new List<string>();
 		int counter = 0;
 
-		string[] nextSplit0 = new []{"#"};
-		string[] prevSplit = prev.Split(nextSplit0, System.StringSplitOptions.None);
-		string[] nextSplit = next.Split(nextSplit0, System.StringSplitOptions.None);
+		string[] hashSep = new []{"#"};
+		string[] prevSplit = prev.Split(hashSep, System.StringSplitOptions.None);
+		string[] nextSplit = next.Split(hashSep, System.StringSplitOptions.None);
 
 		if(!(nextSplit[1] + nextSplit[2]).Equals(prevSplit[1] + prevSplit[2])) {
 			if(prevSplit[1].Equals(nextSplit[1])) {
 				counter++;
 			}
 			for(int i = 2; i < prevSplit.Length; i++) {
-				string[] prevSplit1 = new []{","};
-				string[] prevSplit2 = prevSplit[i].Split(prevSplit1, System.StringSplitOptions.None);
-				prev1.Add(prevSplit2[0]);
+				string[] prevGroup = prevSplit[i].Split(new []{","}, System.StringSplitOptions.None);
+				prevTypes.Add(prevGroup[0]);
 			}
 			for(int i = 2; i < nextSplit.Length; i++) {
-				string[] nextSplit1 = new []{","};
-				string[] nextSplit2 = nextSplit[i].Split(nextSplit1, System.StringSplitOptions.None);
-				next1.Add(nextSplit2[0]);
+				string[] nextGroup = nextSplit[i].Split(new []{","}, System.StringSplitOptions.None);
+				nextTypes.Add(nextGroup[0]);
 			}
-			foreach(string str in next1) {
-				if(prev1.Contains(str)) {
+			foreach(string str in nextTypes) {
+				if(prevTypes.Contains(str)) {
 					counter++;
 				}
 			}
@@ -3670,26 +3660,24 @@ public class BeatMachine : MonoBehaviour {
 		if(genType == 0) {
 		return false;
 		}
-		List<string> next1 = new List<string>();
+		List<string> types = new List<string>();
 		int counter = 0;
 
-		string[] nextSplit = new []{"#"};
-		string[] nextSplit1 = pattern.Split(nextSplit, System.StringSplitOptions.None);
+		string[] groups = pattern.Split(new []{"#"}, System.StringSplitOptions.None);
 		
-		for(int i = 2; i < nextSplit1.Length; i++) {
-			string[] nextSplit2 = new []{","};
-			string[] nextSplit3 = nextSplit1[i].Split(nextSplit2, System.StringSplitOptions.None);
-			next1.Add(nextSplit3[0]);
+		for(int i = 2; i < groups.Length; i++) {
+			string[] group = groups[i].Split(new []{","}, System.StringSplitOptions.None);
+			types.Add(group[0]);
 		}
 
 		if(genType == 1) {
-			foreach(string str in next1) {
+			foreach(string str in types) {
 				if(str.Equals("Synth") || str.Equals("Tone")) {
 					return true;
 				}
 			}
 		} else {
-			foreach(string str in next1) {
+			foreach(string str in types) {
 				if(str.Equals("Kick") || str.Equals("Snare") || str.Equals("Hat") || str.Equals("Tom") || str.Equals("Clap")
 				|| str.Equals("Perc") || str.Equals("Vocal") || str.Equals("Cymbal") || str.Equals("Other") || str.Equals("User")) {
 					return true;
@@ -3722,7 +3710,7 @@ public class BeatMachine : MonoBehaviour {
 				return;
 			}
 		}
-		string[] original1 = new string[rowSel.Length];
+		string[] picked = new string[rowSel.Length];
 		float tempo = 120f;
 
 		if(!selectedRows.isOn) {
@@ -3741,21 +3729,21 @@ public class BeatMachine : MonoBehaviour {
 					// too similar.
 					int safetySaver = 0;
 					do {
-						original1[i] = original[Random.Range(0, original.Length)];
+						picked[i] = original[Random.Range(0, original.Length)];
 						safetySaver++;
-					} while (safetySaver < 750 && ( HasSynthOrTone(original1[i])
-					|| (i > 0 && Rows2Similar(original1[i], original1[i - 1])) 
-					|| (i > 1 && (Rows2Similar(original1[i], original1[i - 1]) || Rows2Similar(original1[i], original1[i - 2])) )
-					|| (i > 2 && ( Rows2Similar(original1[i], original1[i - 1]) || Rows2Similar(original1[i], original1[i - 2]) || Rows2Similar(original1[i], original1[i - 3]) ))
-					|| (i > 3 && ( Rows2Similar(original1[i], original1[i - 1]) || Rows2Similar(original1[i], original1[i - 2]) || Rows2Similar(original1[i], original1[i - 3]) || Rows2Similar(original1[i], original1[i - 4])) )
-					|| (i > 4 && ( Rows2Similar(original1[i], original1[i - 1]) || Rows2Similar(original1[i], original1[i - 2]) || Rows2Similar(original1[i], original1[i - 3]) || Rows2Similar(original1[i], original1[i - 4])
-					|| Rows2Similar(original1[i], original1[i - 5]) ))
+					} while (safetySaver < 750 && ( HasSynthOrTone(picked[i])
+					|| (i > 0 && Rows2Similar(picked[i], picked[i - 1])) 
+					|| (i > 1 && (Rows2Similar(picked[i], picked[i - 1]) || Rows2Similar(picked[i], picked[i - 2])) )
+					|| (i > 2 && ( Rows2Similar(picked[i], picked[i - 1]) || Rows2Similar(picked[i], picked[i - 2]) || Rows2Similar(picked[i], picked[i - 3]) ))
+					|| (i > 3 && ( Rows2Similar(picked[i], picked[i - 1]) || Rows2Similar(picked[i], picked[i - 2]) || Rows2Similar(picked[i], picked[i - 3]) || Rows2Similar(picked[i], picked[i - 4])) )
+					|| (i > 4 && ( Rows2Similar(picked[i], picked[i - 1]) || Rows2Similar(picked[i], picked[i - 2]) || Rows2Similar(picked[i], picked[i - 3]) || Rows2Similar(picked[i], picked[i - 4])
+					|| Rows2Similar(picked[i], picked[i - 5]) ))
 						) );
 				
 				if(augmentation.isOn) {
-					tempo = AugmentRow(original1[i], i);
+					tempo = AugmentRow(picked[i], i);
 				} else {
-					tempo = ApplyString2Row4Generation(original1[i], i);
+					tempo = ApplyString2Row4Generation(picked[i], i);
 				}
 			}
 
@@ -3790,20 +3778,20 @@ public class BeatMachine : MonoBehaviour {
 				// Make sure that none of the original 6 rows equals another original row or is too similar to a previous row
 					int safetySaver = 0;
 				do {
-					original1[i] = original[Random.Range(0, original.Length)];
+					picked[i] = original[Random.Range(0, original.Length)];
 					safetySaver++;
-				} while (safetySaver < 1500 && ( (HasSynthOrTone(original1[i])
-				|| Rows2Similar(original1[i], temp[0]) || Rows2Similar(original1[i], temp[1]) 
-				|| Rows2Similar(original1[i], temp[2]) || Rows2Similar(original1[i], temp[3]) || Rows2Similar(original1[i], temp[4])
-				|| Rows2Similar(original1[i], temp[5])) ) );
+				} while (safetySaver < 1500 && ( (HasSynthOrTone(picked[i])
+				|| Rows2Similar(picked[i], temp[0]) || Rows2Similar(picked[i], temp[1]) 
+				|| Rows2Similar(picked[i], temp[2]) || Rows2Similar(picked[i], temp[3]) || Rows2Similar(picked[i], temp[4])
+				|| Rows2Similar(picked[i], temp[5])) ) );
 
-				temp[i] = original1[i];
+				temp[i] = picked[i];
 
 				
 					if(augmentation.isOn) {
-						tempo = AugmentRow(original1[i], i);
+						tempo = AugmentRow(picked[i], i);
 					} else {
-						tempo = ApplyString2Row4Generation(original1[i], i);
+						tempo = ApplyString2Row4Generation(picked[i], i);
 					}
 				}
 			}
@@ -3828,41 +3816,41 @@ public class BeatMachine : MonoBehaviour {
 			for(int k = 0; k < split2.Length; k++) {
 				string[] split3 = split2[k].Split(new []{":"}, System.StringSplitOptions.None);
 				if(split3.Length == 5) { // No roll, roll speed, or length values
-					int nn = int.Parse(split3[0]);
-					float nn1 = float.Parse(split3[1]);
-					float nn2 = float.Parse(split3[2]);
-					float nn3 = float.Parse(split3[3]);
-					float nn4 = float.Parse(split3[4]);
-					Color acol = GetHSV(nn4, nn3, true);
-					arr[i, nn].Set(acol, samp.sprite);
-					patList[p].noteArr[i, nn].Create(samp, nn3, CheckPanVal(i, nn2), nn4, nn1, acol, 1f, 1f, 25f, 0, 0, 0);
+					int step = int.Parse(split3[0]);
+					float nudge = float.Parse(split3[1]);
+					float pan = float.Parse(split3[2]);
+					float vol = float.Parse(split3[3]);
+					float pitch = float.Parse(split3[4]);
+					Color acol = GetHSV(pitch, vol, true);
+					arr[i, step].Set(acol, samp.sprite);
+					patList[p].noteArr[i, step].Create(samp, vol, CheckPanVal(i, pan), pitch, nudge, acol, 1f, 1f, 25f, 0, 0, 0);
 				} else if(split3.Length == 8) {
-					int nn = int.Parse(split3[0]);
-					float nn1 = float.Parse(split3[1]);	
-					float nn2 = float.Parse(split3[2]); 
-					float nn3 = float.Parse(split3[3]); 
-					float nn4 = float.Parse(split3[4]); 
-					float nn5 = float.Parse(split3[5]);
-					float nn6 = float.Parse(split3[6]);
-					float nn7 = float.Parse(split3[7]);
-					Color acol = GetHSV(nn4, nn3, true); 
-					arr[i, nn].Set(acol, samp.sprite); 
-					patList[p].noteArr[i, nn].Create(samp, nn3, CheckPanVal(i, nn2), nn4, nn1, acol, nn5, nn6, nn7, 0, 0, 0);
+					int step = int.Parse(split3[0]);
+					float nudge = float.Parse(split3[1]);	
+					float pan = float.Parse(split3[2]); 
+					float vol = float.Parse(split3[3]); 
+					float pitch = float.Parse(split3[4]); 
+					float roll = float.Parse(split3[5]);
+					float speed = float.Parse(split3[6]);
+					float length = float.Parse(split3[7]);
+					Color acol = GetHSV(pitch, vol, true); 
+					arr[i, step].Set(acol, samp.sprite); 
+					patList[p].noteArr[i, step].Create(samp, vol, CheckPanVal(i, pan), pitch, nudge, acol, roll, speed, length, 0, 0, 0);
 				} else if(split3.Length == 11) {
-					int nn = int.Parse(split3[0]);
-					float nn1 = float.Parse(split3[1]);	
-					float nn2 = float.Parse(split3[2]); 
-					float nn3 = float.Parse(split3[3]); 
-					float nn4 = float.Parse(split3[4]); 
-					float nn5 = float.Parse(split3[5]);
-					float nn6 = float.Parse(split3[6]);
-					float nn7 = float.Parse(split3[7]);
-					int nn8 = int.Parse(split3[8]);
-					int nn9 = int.Parse(split3[9]);
-					float nn10 = float.Parse(split3[10]);
-					Color acol = GetHSV(nn4, nn3, true); 
-					arr[i, nn].Set(acol, samp.sprite); 
-					patList[p].noteArr[i, nn].Create(samp, nn3, CheckPanVal(i, nn2), nn4, nn1, acol, nn5, nn6, nn7, nn8, nn9, nn10);
+					int step = int.Parse(split3[0]);
+					float nudge = float.Parse(split3[1]);	
+					float pan = float.Parse(split3[2]); 
+					float vol = float.Parse(split3[3]); 
+					float pitch = float.Parse(split3[4]); 
+					float roll = float.Parse(split3[5]);
+					float speed = float.Parse(split3[6]);
+					float length = float.Parse(split3[7]);
+					int tuningIndex = int.Parse(split3[8]);
+					int scaleIndex = int.Parse(split3[9]);
+					float pitchSliVal = float.Parse(split3[10]);
+					Color acol = GetHSV(pitch, vol, true); 
+					arr[i, step].Set(acol, samp.sprite); 
+					patList[p].noteArr[i, step].Create(samp, vol, CheckPanVal(i, pan), pitch, nudge, acol, roll, speed, length, tuningIndex, scaleIndex, pitchSliVal);
 				}
 			}
 		}
@@ -4034,15 +4022,14 @@ public class BeatMachine : MonoBehaviour {
 		Debug.Log("AugementRow " + i);
 
 		string[] data = input.Split(new []{"#"}, System.StringSplitOptions.None);
-		float temptemp = float.Parse(data[1]);
-		patList[p].shift[i] = temptemp;
+		patList[p].shift[i] = float.Parse(data[1]);
 		for(int j = 2; j < data.Length; j++) {
 			List<int> positions = new List<int>();
-			List<float> pitches = new List<float>();
+			List<float> nudges = new List<float>();
 			List<float> panVals = new List<float>();
 			List<float> vols = new List<float>();
 			
-			List<float> pitchSliVals = new List<float>();
+			List<float> pitchRatios = new List<float>();
 			List<float> rollVals = new List<float>();
 			List<float> rollSpeedVals = new List<float>();
 			List<float> lengthVals = new List<float>();
@@ -4071,12 +4058,9 @@ public class BeatMachine : MonoBehaviour {
 				
 				// Always do this
 				positions.Add(int.Parse(split3[0]));
-				// The list names are swapped against the fields: "pitches" holds the nudge and
-				// "pitchSliVals" holds the pitch ratio, and both are passed to Create in that
-				// order.
-				pitches.Add(float.Parse(split3[1]));	
+				nudges.Add(float.Parse(split3[1]));	
 				panVals.Add(float.Parse(split3[2])); 
-				pitchSliVals.Add(float.Parse(split3[4])); 
+				pitchRatios.Add(float.Parse(split3[4])); 
 				vols.Add(float.Parse(split3[3]));
 
 
@@ -4093,9 +4077,9 @@ public class BeatMachine : MonoBehaviour {
 
 					// AUGMENT 
 					if(Random.Range(0,100) < 30) {
-						List<float>[] aa = augment.PitchAndPitchSli(pitchSliVals, tuningIndicies, scaleIndicies, pitchSliSliderVals, type);
-						pitchSliVals = aa[0];
-						pitchSliSliderVals = aa[1];
+						List<float>[] augmented = augment.PitchAndPitchSli(pitchRatios, tuningIndicies, scaleIndicies, pitchSliSliderVals, type);
+						pitchRatios = augmented[0];
+						pitchSliSliderVals = augmented[1];
 					}
 				} 
 			} // END OF FOR loop for indiv note augmentation
@@ -4112,17 +4096,17 @@ public class BeatMachine : MonoBehaviour {
 
 			for(int k = 0; k < split2.Length; k++) {
 				string[] split3 = split2[k].Split(new []{":"}, System.StringSplitOptions.None);
-				Color acol = GetHSV(pitchSliVals[k], vols[k], true);
+				Color acol = GetHSV(pitchRatios[k], vols[k], true);
 				arr[i, positions[k]].Set(acol, samp.sprite);
 
 				if(split3.Length == 5) { // No roll, roll speed, or length values
-					patList[p].noteArr[i, positions[k]].Create(samp, vols[k], CheckPanVal(i, panVals[k]), pitchSliVals[k], pitches[k], 
+					patList[p].noteArr[i, positions[k]].Create(samp, vols[k], CheckPanVal(i, panVals[k]), pitchRatios[k], nudges[k], 
 					acol, 1f, 1f, 25f, 0, 0, 0);	
 				} else if(split3.Length == 8) {
-					patList[p].noteArr[i, positions[k]].Create(samp, vols[k], CheckPanVal(i, panVals[k]), pitchSliVals[k], pitches[k], 
+					patList[p].noteArr[i, positions[k]].Create(samp, vols[k], CheckPanVal(i, panVals[k]), pitchRatios[k], nudges[k], 
 					acol, rollVals[k], rollSpeedVals[k], lengthVals[k], 0, 0, 0);
 				} else if(split3.Length == 11) {
-					patList[p].noteArr[i, positions[k]].Create(samp, vols[k], CheckPanVal(i, panVals[k]), pitchSliVals[k], pitches[k], 
+					patList[p].noteArr[i, positions[k]].Create(samp, vols[k], CheckPanVal(i, panVals[k]), pitchRatios[k], nudges[k], 
 					acol, rollVals[k], rollSpeedVals[k], lengthVals[k], tuningIndicies[k], scaleIndicies[k], pitchSliSliderVals[k]);
 				}
 				

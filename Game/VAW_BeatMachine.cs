@@ -51,7 +51,7 @@ public class VAW_BeatMachine : MonoBehaviour
     private int x;                          //sixteenth note count
     public bool running;                   //play or pause
 
-    private float fullNote;
+    private float stepLength;
     private double delay;                  //for scheduled note time
     /// <summary>
     /// Index into patList of the pattern being edited and played. It is changed ahead of the
@@ -62,7 +62,7 @@ public class VAW_BeatMachine : MonoBehaviour
     public Toggle createModeTog;
     public Toggle loadSoundTog;
     private bool pointerWasDown;
-    private int udCount;                    //for blinky loadSoundText
+    private int blinkCount;                    //for blinky loadSoundText
     public Button playOnBut;
     private int playChoice;
     public Toggle glitch;
@@ -234,17 +234,17 @@ public class VAW_BeatMachine : MonoBehaviour
     {
         if (loadSoundTog.isOn)
         { //make loadSoundTog blink
-            udCount++;
+            blinkCount++;
             //gray
-            if (udCount == 20)
+            if (blinkCount == 20)
                 loadSoundTog.transform.GetChild(0).GetChild(0).GetComponent<Image>().color = Color.gray;
 
             //reset
-            else if (udCount > 40)
+            else if (blinkCount > 40)
             {
                 //white
                 loadSoundTog.transform.GetChild(0).GetChild(0).GetComponent<Image>().color = Color.white;
-                udCount = 0;
+                blinkCount = 0;
             }
         }
     }
@@ -332,7 +332,7 @@ public class VAW_BeatMachine : MonoBehaviour
 
         // Length of one sixteenth in seconds. At 120 bpm, 30 / 120 = 0.25 s, and 16 steps make a 4
         // second pattern.
-        fullNote = 30 / bpm;
+        stepLength = 30 / bpm;
         // Steps are scheduled 0.2 s ahead of the audio clock, so a frame hitch shorter than that
         // cannot make a step late. Only one step is scheduled per frame.
         if (time + 0.2f > nextEventTime16)
@@ -346,7 +346,7 @@ public class VAW_BeatMachine : MonoBehaviour
                     // Plays the step on the audio clock rather than the frame clock, so timing
                     // does not jitter with frame rate. Start time is step time plus the row shift
                     // (a fraction of a sixteenth) plus the note's nudge in seconds.
-                    patList[p].noteArr[j, x].asrc.PlayScheduled(nextEventTime16 + fullNote * (patList[p].shift[j]) + patList[p].noteArr[j, x].nudge);
+                    patList[p].noteArr[j, x].asrc.PlayScheduled(nextEventTime16 + stepLength * (patList[p].shift[j]) + patList[p].noteArr[j, x].nudge);
 
                     // A length of 24.3 or more means the note rings out in full and never gets a
                     // kill event. Loaded rows with no length field get 25, which falls in this
@@ -354,7 +354,7 @@ public class VAW_BeatMachine : MonoBehaviour
                     if (patList[p].noteArr[j, x].length < 24.3) {
                         // The note stops this long after the step starts. At 120 bpm a length of 4
                         // gives 4 * 15 / 120 = 0.5 s, plus shift and nudge.
-                        float length = fullNote * patList[p].shift[j] + patList[p].noteArr[j, x].nudge + patList[p].noteArr[j, x].length * (450f / 30) / bpm;
+                        float length = stepLength * patList[p].shift[j] + patList[p].noteArr[j, x].nudge + patList[p].noteArr[j, x].length * (450f / 30) / bpm;
                         // The kill fires 0.13 s early, and the fade in FixedUpdate then takes a
                         // few physics ticks to bring the volume to zero.
                         CreateEventKillNote(nextEventTime16 + length - 0.13f, j, x);
@@ -372,9 +372,9 @@ public class VAW_BeatMachine : MonoBehaviour
                             // Copies are spread evenly across rollSpeed sixteenths. With roll 4
                             // and speed 1 at 120 bpm they land 0.0625, 0.125 and 0.1875 s after
                             // the main hit.
-                            newAsrc.PlayScheduled(nextEventTime16 + 30 / bpm * (i / rollCount) * patList[p].noteArr[j, x].rollSpeed + fullNote * (patList[p].shift[j]) + patList[p].noteArr[j, x].nudge);
+                            newAsrc.PlayScheduled(nextEventTime16 + 30 / bpm * (i / rollCount) * patList[p].noteArr[j, x].rollSpeed + stepLength * (patList[p].shift[j]) + patList[p].noteArr[j, x].nudge);
                             if (patList[p].noteArr[j, x].length < 24.3) {
-                                float length = 30 / bpm * (i / rollCount) * patList[p].noteArr[j, x].rollSpeed + fullNote * patList[p].shift[j] + patList[p].noteArr[j, x].nudge + patList[p].noteArr[j, x].length * (450f / 30) / bpm;
+                                float length = 30 / bpm * (i / rollCount) * patList[p].noteArr[j, x].rollSpeed + stepLength * patList[p].shift[j] + patList[p].noteArr[j, x].nudge + patList[p].noteArr[j, x].length * (450f / 30) / bpm;
                                 CreateEventKillRoll(nextEventTime16 + length - 0.13f, j, rollIndex);
                             }
                             // Wraps the shared roll index through 0..7. The index carries across
@@ -385,7 +385,7 @@ public class VAW_BeatMachine : MonoBehaviour
 
                     // The highlight pulse is timed to the shifted and nudged start, so the visual
                     // matches what is heard.
-                    delay = nextEventTime16 + fullNote * (patList[p].shift[j]) + patList[p].noteArr[j, x].nudge;
+                    delay = nextEventTime16 + stepLength * (patList[p].shift[j]) + patList[p].noteArr[j, x].nudge;
                     CreateEventScale(delay, j, x);
                 }
             }
@@ -544,8 +544,7 @@ public class VAW_BeatMachine : MonoBehaviour
 
     IEnumerator Scale(int i, int j, float time) {
         yield return new WaitForSeconds(time);
-        Vector3 scale = new Vector3(0.8f, 0.8f, 1f);
-        arr[i, j].transform.localScale = scale;
+        arr[i, j].transform.localScale = new Vector3(0.8f, 0.8f, 1f);
         StartCoroutine(UndoScale(i, j));
     }
     IEnumerator UndoScale(int i, int j) {
@@ -737,8 +736,8 @@ public class VAW_BeatMachine : MonoBehaviour
     /// name, so callers that read s.sprite need the clip to exist.
     /// </summary>
     public Sample GetSample(string clipInfo) {
-        string[] arr = clipInfo.Split('$');
-        string type = arr[1];
+        string[] parts = clipInfo.Split('$');
+        string type = parts[1];
         Sample s = null;
         List<Sample> list;
         if (type.Equals("Kick")) {           
@@ -768,7 +767,7 @@ public class VAW_BeatMachine : MonoBehaviour
         }
         for (int i = 0; i < list.Count; i++)
         {
-            if (list[i].clip.name == arr[0])
+            if (list[i].clip.name == parts[0])
                 s = list[i];
         }
         return s;
@@ -2148,35 +2147,35 @@ public class VAW_BeatMachine : MonoBehaviour
     /// Turns a slider value into the pitch ratio for the current tuning. Just and equal tuning snap
     /// to the scale first. Precise tuning uses the fractional value as it is.
     /// </summary>
-    public float GetCorrectPitch(float p) {
+    public float GetCorrectPitch(float pitch) {
         
         if (tuningDrop.options[tuningDrop.value].text.Equals("Just Tuning"))
         {
-            float pitchVal = CheckScales((int)p);
-            p = GetJustPitch(pitchVal);
+            float pitchVal = CheckScales((int)pitch);
+            pitch = GetJustPitch(pitchVal);
         }
         else if (tuningDrop.options[tuningDrop.value].text.Equals("Precise Tuning"))
         {
-            p = Mathf.Pow(1.05946f, p);
+            pitch = Mathf.Pow(1.05946f, pitch);
         }
         else
         {
-            float pitchVal = CheckScales((int)p);
-            p = Mathf.Pow(1.05946f, pitchVal);
+            float pitchVal = CheckScales((int)pitch);
+            pitch = Mathf.Pow(1.05946f, pitchVal);
         }
-        return p;
+        return pitch;
     }
 
     /// <summary>
     /// Colors a note by pitch and volume. The hue is the pitch ratio divided by 4, so ratio 1 gives
-    /// hue 0.25, and alpha is the level. Pass noConvert when p is already a ratio.
+    /// hue 0.25, and alpha is the level. Pass noConvert when pitch is already a ratio.
     /// </summary>
-    public Color GetHSV(float p, float l, bool noConvert = false) {
+    public Color GetHSV(float pitch, float l, bool noConvert = false) {
         if (!noConvert)
         {
-            p = GetCorrectPitch(p);
+            pitch = GetCorrectPitch(pitch);
         }
-        Color c = Color.HSVToRGB(p/4, 0.18f, 1);
+        Color c = Color.HSVToRGB(pitch/4, 0.18f, 1);
         c.a = l;
         return c;
     }
@@ -2303,7 +2302,7 @@ public class VAW_BeatMachine : MonoBehaviour
     /// </summary>
     public void ByPackOrType(bool x)
     {
-        bool temp = firstTimeDrop;
+        bool savedFirstTimeDrop = firstTimeDrop;
         beatMachDrop.value = 0;
         if (x)
         {
@@ -2334,7 +2333,7 @@ public class VAW_BeatMachine : MonoBehaviour
             beatMachDrop.options.Add(new Dropdown.OptionData { text = "User's" });
             beatMachDrop.transform.GetChild(0).GetComponent<Text>().text = beatMachDrop.options[0].text;
         }
-        firstTimeDrop = temp;
+        firstTimeDrop = savedFirstTimeDrop;
         PackChoiceDropdown(0);
     }
 
@@ -2444,8 +2443,7 @@ public class VAW_BeatMachine : MonoBehaviour
 
     public void QuickPick() {
         string undoArg = beatMachDrop.value + "," + sampSli.value + "," + panSli.value + "," + pitchSli.value + "," + levelSli.value;
-        List<Dropdown.OptionData> list = beatMachDrop.options;
-        beatMachDrop.value = Random.Range(0, list.Count);
+        beatMachDrop.value = Random.Range(0, beatMachDrop.options.Count);
         sampSli.value = Random.Range(sampSli.minValue, sampSli.maxValue);
         panSli.value = Random.Range(panSli.minValue, panSli.maxValue);
         pitchSli.value = Random.Range(pitchSli.minValue, pitchSli.maxValue);
@@ -2750,14 +2748,14 @@ public class VAW_BeatMachine : MonoBehaviour
     }
 
     public bool IsAnyRowSelected() {
-        bool temp = false;
+        bool anySelected = false;
         for (int i = 0; i < rowSel.Length; i++) {
             if (rowSel[i].isOn) {
-                temp = true;
+                anySelected = true;
                 i = rowSel.Length;
             }
         }
-        return temp;
+        return anySelected;
     }
 
     /// <summary>
@@ -2978,24 +2976,24 @@ public class VAW_BeatMachine : MonoBehaviour
 
     public void UR_SelectActive(string arg) {
         string[] argsInfo = arg.Split('-');
-        string[] arr = argsInfo[0].Split(',');
+        string[] cells = argsInfo[0].Split(',');
         if (createModeTog.isOn)
         {
-            for (int j = 0; j < arr.Length; j += 2)
+            for (int j = 0; j < cells.Length; j += 2)
             {
-                this.arr[int.Parse(arr[j]), int.Parse(arr[j + 1])].tog.isOn = true;
+                this.arr[int.Parse(cells[j]), int.Parse(cells[j + 1])].tog.isOn = true;
             }
         }
         else {
             if (argsInfo[1].Equals("wasOff")) {
-                for (int j = 0; j < arr.Length; j += 2)
+                for (int j = 0; j < cells.Length; j += 2)
                 {
-                    this.arr[int.Parse(arr[j]), int.Parse(arr[j + 1])].tog.isOn = false;
+                    this.arr[int.Parse(cells[j]), int.Parse(cells[j + 1])].tog.isOn = false;
                 }
             } else {
-                for (int j = 0; j < arr.Length; j += 2)
+                for (int j = 0; j < cells.Length; j += 2)
                 {
-                    this.arr[int.Parse(arr[j]), int.Parse(arr[j + 1])].tog.isOn = true;
+                    this.arr[int.Parse(cells[j]), int.Parse(cells[j + 1])].tog.isOn = true;
                 }
             }
         }
@@ -3047,20 +3045,20 @@ public class VAW_BeatMachine : MonoBehaviour
 
     public void UR_UndoSelector(string arg) {
         string[] argsInfo = arg.Split('-');
-        string[] arr = argsInfo[0].Split(',');
+        string[] cells = argsInfo[0].Split(',');
         if (argsInfo[1].Equals("delete"))
         {
-            for (int j = 0; j < arr.Length; j += 2)
+            for (int j = 0; j < cells.Length; j += 2)
             {
-                int tempI = int.Parse(arr[j]), tempJ = int.Parse(arr[j+1]);
+                int tempI = int.Parse(cells[j]), tempJ = int.Parse(cells[j+1]);
                 patList[p].noteArr[tempI, tempJ].Delete();
                 this.arr[tempI, tempJ].Reset();
                 this.arr[tempI, tempJ].tog.isOn = false;
             }
         }
         else { //wasOn/all
-            for (int j = 0; j < arr.Length; j += 2) {
-                this.arr[int.Parse(arr[j]), int.Parse(arr[j + 1])].tog.isOn = true;
+            for (int j = 0; j < cells.Length; j += 2) {
+                this.arr[int.Parse(cells[j]), int.Parse(cells[j + 1])].tog.isOn = true;
             }
         }
     }
@@ -3500,11 +3498,11 @@ public class VAW_BeatMachine : MonoBehaviour
 
             if (!argInfo[0].Equals(string.Empty))
             {
-                string[] arr = argInfo[0].Split('-');
-                for (int i = 0; i < arr.Length; i += 2)
+                string[] cells = argInfo[0].Split('-');
+                for (int i = 0; i < cells.Length; i += 2)
                 {
-                    patList[p].noteArr[int.Parse(arr[i]), int.Parse(arr[i + 1])].Delete();
-                    this.arr[int.Parse(arr[i]), int.Parse(arr[i + 1])].Reset();
+                    patList[p].noteArr[int.Parse(cells[i]), int.Parse(cells[i + 1])].Delete();
+                    this.arr[int.Parse(cells[i]), int.Parse(cells[i + 1])].Reset();
                 }
             }
         }
@@ -3642,15 +3640,15 @@ public class VAW_BeatMachine : MonoBehaviour
     /// it back afterwards.
     /// </summary>
     public List<string> SaveProject() {
-        List<string> arr = new List<string>();
+        List<string> lines = new List<string>();
         int currentPattern = p; //save this and switch back after save
-        arr.Add("BM-" + (arrangeSli.maxValue+1));
+        lines.Add("BM-" + (arrangeSli.maxValue+1));
         for (int i = 0; i < arrangeSli.maxValue+1; i++) {
             p = i;
-            arr.Add(Pattern2String());
+            lines.Add(Pattern2String());
         }
         p = currentPattern;
-        return arr;
+        return lines;
     }
    
     /// <summary>
@@ -3661,11 +3659,11 @@ public class VAW_BeatMachine : MonoBehaviour
         ClearRow(i);
         if (!input.Equals(string.Empty)) //if its not the cleared row
         {
-            string[] arr = input.Split('#');
-            patList[p].shift[i] = float.Parse(arr[0]);
-            for (int j = 1; j < arr.Length; j++)
+            string[] fields = input.Split('#');
+            patList[p].shift[i] = float.Parse(fields[0]);
+            for (int j = 1; j < fields.Length; j++)
             {
-                string[] helper = arr[j].Split(',');
+                string[] helper = fields[j].Split(',');
                 string[] info = helper[1].Split('_');
                 Sample s = GetSample(helper[0]);
                 // A sample no longer in the packs leaves its notes out; the rest still loads.
@@ -3734,11 +3732,11 @@ public class VAW_BeatMachine : MonoBehaviour
             tempoSli.value = float.Parse(rows[rows.Length - 1]);
             for (int i = 0; i < rowSel.Length; i++)
             {
-                string[] arr = rows[i].Split('#');
-                patList[p].shift[i] = float.Parse(arr[0]);
-                for (int j = 1; j < arr.Length; j++)
+                string[] fields = rows[i].Split('#');
+                patList[p].shift[i] = float.Parse(fields[0]);
+                for (int j = 1; j < fields.Length; j++)
                 {
-                    string[] helper = arr[j].Split(',');
+                    string[] helper = fields[j].Split(',');
                     string[] info = helper[1].Split('_');
                     Sample s = GetSample(helper[0]);
                     // A sample no longer in the packs leaves its notes out; the rest still loads.
@@ -3843,13 +3841,13 @@ public class VAW_BeatMachine : MonoBehaviour
     /// </summary>
     public bool IsPatternEmpty() {
         string rows = string.Empty;
-        string sevens = string.Empty;
+        string blanks = string.Empty;
         bool isEmpty = false;
         for (int i = 0; i < row.Length; i++) {
             rows += GetRowInfo(i, true);
-            sevens += "blank";
+            blanks += "blank";
         }
-        if (rows.Equals(sevens))
+        if (rows.Equals(blanks))
         {
             isEmpty = true;
         }
@@ -4042,28 +4040,28 @@ public class VAW_BeatMachine : MonoBehaviour
     /// Makes sure there are enough pattern objects, then loads each string after a one-second wait
     /// so new components can initialise.
     /// </summary>
-    public void OpenProject(string[] arr) {
-        while (arrangeSli.maxValue > arr.Length) {
+    public void OpenProject(string[] patterns) {
+        while (arrangeSli.maxValue > patterns.Length) {
             patList[(int)arrangeSli.maxValue].Delete();
             arrangeSli.maxValue--;
         }
         ClearAll();
-        for (int i = 1; i <= arr.Length; i++) {
+        for (int i = 1; i <= patterns.Length; i++) {
             if (patList.Count < i) {
                 GameObject g = new GameObject();
                 patList.Insert(i - 1, g.AddComponent<BM_Pattern>());
             }
         }
-        arrangeSli.maxValue = arr.Length-1;
-        StartCoroutine(FinishOpeningProject(arr));
+        arrangeSli.maxValue = patterns.Length-1;
+        StartCoroutine(FinishOpeningProject(patterns));
     }
 
-    IEnumerator FinishOpeningProject(string[] arr) {
+    IEnumerator FinishOpeningProject(string[] patterns) {
         yield return new WaitForSeconds(1);
         int savePage = p;
-        for (int i = 0; i < arr.Length; i++) {
+        for (int i = 0; i < patterns.Length; i++) {
             p = i;
-            String2Pattern(arr[i]);
+            String2Pattern(patterns[i]);
         }
         p = savePage;
         SwitchPattern();
@@ -4113,24 +4111,23 @@ public class VAW_BeatMachine : MonoBehaviour
     }
 
     /// <summary>
-    /// With genType 1 it rejects rows containing drums, and with genType 2 rows containing Synth or
-    /// Tone. With genType 0 nothing is rejected.
+    /// With genType 1 it rejects rows containing Synth or Tone, and with genType 2 rows containing
+    /// drums. With genType 0 nothing is rejected.
     /// </summary>
     public bool HasSynthOrTone(string pattern) {
         if (genType == 0)
             return false;
-        List<string> temp = new List<string>();
-        int counter = 0;
+        List<string> types = new List<string>();
         string[] info = pattern.Split(new string[] { "#" }, System.StringSplitOptions.None);
 
         for (int i = 2; i < info.Length; i++)
         { //kick and noteinfo
             string[] helper = info[i].Split(','); //make pattern without nudge/vol/pitch info
-            temp.Add(helper[0]);
+            types.Add(helper[0]);
         }
         if (genType == 1) //melodic
         {
-            foreach (string s in temp)
+            foreach (string s in types)
             {
                 if (s.Equals("Synth") || s.Equals("Tone"))
                 {
@@ -4138,7 +4135,7 @@ public class VAW_BeatMachine : MonoBehaviour
                 }
             }
         } else { //drums
-            foreach (string s in temp)
+            foreach (string s in types)
             {
                 if (s.Equals("Kick") || s.Equals("Snare") || s.Equals("Hat") || s.Equals("Tom") || s.Equals("Clap") || s.Equals("Perc") || s.Equals("Vocal") || s.Equals("Cymbal") || s.Equals("Other") || s.Equals("User"))
                 {
@@ -4271,11 +4268,11 @@ public class VAW_BeatMachine : MonoBehaviour
     /// </summary>
     public float ApplyString2Row4Generation(string newRow, int i)
     {
-         string[] arr = newRow.Split(new string[] { "#" }, System.StringSplitOptions.None);
-          patList[p].shift[i] = float.Parse(arr[1]);
-           for (int j = 2; j < arr.Length; j++)
+         string[] fields = newRow.Split(new string[] { "#" }, System.StringSplitOptions.None);
+          patList[p].shift[i] = float.Parse(fields[1]);
+           for (int j = 2; j < fields.Length; j++)
            {
-               string[] helper = arr[j].Split(',');
+               string[] helper = fields[j].Split(',');
                string[] info = helper[1].Split('_');
                Sample s = GetRandomSampleFromType(helper[0]);
                for (int k = 0; k < info.Length; k++)
@@ -4283,27 +4280,27 @@ public class VAW_BeatMachine : MonoBehaviour
                    string[] ndv = info[k].Split(':');
                    if (ndv.Length == 5)
                    {
-                       int a = int.Parse(ndv[0]);
-                       float b = float.Parse(ndv[1]), c = float.Parse(ndv[2]), d = float.Parse(ndv[3]), e = float.Parse(ndv[4]);
-                       Color col = GetHSV(e, d, true);
-                       this.arr[i, a].Set(col, s.sprite);
-                       patList[p].noteArr[i, a].Create(s, d, CheckPanVal(i, c), e, b, col, 1, 1, 25, 0, 0, 0);
+                       int step = int.Parse(ndv[0]);
+                       float nudge = float.Parse(ndv[1]), pan = float.Parse(ndv[2]), vol = float.Parse(ndv[3]), pitch = float.Parse(ndv[4]);
+                       Color col = GetHSV(pitch, vol, true);
+                       this.arr[i, step].Set(col, s.sprite);
+                       patList[p].noteArr[i, step].Create(s, vol, CheckPanVal(i, pan), pitch, nudge, col, 1, 1, 25, 0, 0, 0);
                    }
                    else if (ndv.Length == 8)
                    {
-                       int a = int.Parse(ndv[0]);
-                       float b = float.Parse(ndv[1]), c = float.Parse(ndv[2]), d = float.Parse(ndv[3]), e = float.Parse(ndv[4]), f = float.Parse(ndv[5]), g = float.Parse(ndv[6]), h = float.Parse(ndv[7]);
-                       Color col = GetHSV(e, d, true);
-                       this.arr[i, a].Set(col, s.sprite);
-                       patList[p].noteArr[i, a].Create(s, d, CheckPanVal(i, c), e, b, col, f, g, h, 0, 0, 0);
+                       int step = int.Parse(ndv[0]);
+                       float nudge = float.Parse(ndv[1]), pan = float.Parse(ndv[2]), vol = float.Parse(ndv[3]), pitch = float.Parse(ndv[4]), roll = float.Parse(ndv[5]), speed = float.Parse(ndv[6]), length = float.Parse(ndv[7]);
+                       Color col = GetHSV(pitch, vol, true);
+                       this.arr[i, step].Set(col, s.sprite);
+                       patList[p].noteArr[i, step].Create(s, vol, CheckPanVal(i, pan), pitch, nudge, col, roll, speed, length, 0, 0, 0);
                    }
                    else if (ndv.Length == 11)
                    {
-                       int a = int.Parse(ndv[0]), i1 = int.Parse(ndv[8]), j1 = int.Parse(ndv[9]);
-                       float b = float.Parse(ndv[1]), c = float.Parse(ndv[2]), d = float.Parse(ndv[3]), e = float.Parse(ndv[4]), f = float.Parse(ndv[5]), g = float.Parse(ndv[6]), h = float.Parse(ndv[7]), k1 = float.Parse(ndv[10]);
-                       Color col = GetHSV(e, d, true);
-                       this.arr[i, a].Set(col, s.sprite);
-                       patList[p].noteArr[i, a].Create(s, d, CheckPanVal(i, c), e, b, col, f, g, h, i1, j1, k1);
+                       int step = int.Parse(ndv[0]), tuning = int.Parse(ndv[8]), scaleVal = int.Parse(ndv[9]);
+                       float nudge = float.Parse(ndv[1]), pan = float.Parse(ndv[2]), vol = float.Parse(ndv[3]), pitch = float.Parse(ndv[4]), roll = float.Parse(ndv[5]), speed = float.Parse(ndv[6]), length = float.Parse(ndv[7]), pitchSliVal = float.Parse(ndv[10]);
+                       Color col = GetHSV(pitch, vol, true);
+                       this.arr[i, step].Set(col, s.sprite);
+                       patList[p].noteArr[i, step].Create(s, vol, CheckPanVal(i, pan), pitch, nudge, col, roll, speed, length, tuning, scaleVal, pitchSliVal);
                    }
                }
            }
@@ -4336,7 +4333,7 @@ public class VAW_BeatMachine : MonoBehaviour
            {
                rowText[i].text = (mute[i]) ? "M" : string.Empty;
            }
-        return float.Parse(arr[0]);
+        return float.Parse(fields[0]);
     }
 
     public void Modify() {
@@ -4347,7 +4344,7 @@ public class VAW_BeatMachine : MonoBehaviour
                 string newRow = GetRowInfo(i, false);
                 ClearRow(i);
                 if (!newRow.Equals("blank")) {
-                    float tempo = AugmentRow(newRow, i, false);
+                    AugmentRow(newRow, i, false);
                 }
             }
         }
@@ -4547,11 +4544,10 @@ public class VAW_BeatMachine : MonoBehaviour
     /// </summary>
     public float AugmentRow(string input, int i, bool generation = true) {
         Debug.Log("AugementRow " + i);
-        string[] arr = input.Split(new string[] { "#" }, System.StringSplitOptions.None);
-        float tempo = float.Parse(arr[1]);
-        // arr[1] is the shift field here, even though it is read into a variable named tempo.
-        patList[p].shift[i] = tempo;
-        for (int j = 2; j < arr.Length; j++)
+        string[] fields = input.Split(new string[] { "#" }, System.StringSplitOptions.None);
+        // fields[1] is the shift field here; the tempo in fields[0] is returned at the end.
+        patList[p].shift[i] = float.Parse(fields[1]);
+        for (int j = 2; j < fields.Length; j++)
         {
             List<int> posList = new List<int>();
             List<float> nudgeList = new List<float>();
@@ -4567,18 +4563,18 @@ public class VAW_BeatMachine : MonoBehaviour
             List<int> scaleList = new List<int>();
             List<float> pitchSliList = new List<float>();
 
-            string[] helper = arr[j].Split(',');
-            string gToPosType = helper[0];
+            string[] helper = fields[j].Split(',');
+            string sampleType = helper[0];
 
             Sample s;
             if (generation)
             {
-                s = GetRandomSampleFromType(gToPosType);
+                s = GetRandomSampleFromType(sampleType);
             }
             else {
-                s = GetSample(gToPosType);
-                string[] args = gToPosType.Split('$');
-                gToPosType = args[1];
+                s = GetSample(sampleType);
+                string[] args = sampleType.Split('$');
+                sampleType = args[1];
             }
 
             string[] info = helper[1].Split('_');
@@ -4600,7 +4596,7 @@ public class VAW_BeatMachine : MonoBehaviour
                     scaleList.Add(int.Parse(ndv[9]));
                     pitchSliList.Add(float.Parse(ndv[10]));
                     if (Random.Range(0, 100) < 30) { //probability for changing all the notes in one row at the same tune/octave
-                        List<float>[] temp = augment.PitchAndPitchSli(pitchList, tuningList, scaleList, pitchSliList, gToPosType);
+                        List<float>[] temp = augment.PitchAndPitchSli(pitchList, tuningList, scaleList, pitchSliList, sampleType);
                         pitchList = temp[0];
                         pitchSliList = temp[1];
                     }
@@ -4609,10 +4605,10 @@ public class VAW_BeatMachine : MonoBehaviour
             Debug.Log("Sample: " + j + " Name: " + s.clip.name);
 
             if (Random.Range(0, 100) < 30) {
-                posList = augment.Position(posList, gToPosType);
+                posList = augment.Position(posList, sampleType);
             }
             if (Random.Range(0, 100) < 30) {
-                volList = augment.Volume(volList, gToPosType);
+                volList = augment.Volume(volList, sampleType);
             }
             
             for (int k = 0; k < info.Length; k++)
@@ -4664,7 +4660,7 @@ public class VAW_BeatMachine : MonoBehaviour
         {
             rowText[i].text = (mute[i]) ? "M" : string.Empty;
         }
-        return float.Parse(arr[0]);
+        return float.Parse(fields[0]);
     }
 
     bool extended = false;
