@@ -35,8 +35,7 @@ public class BasicAudio1 : MonoBehaviour, IPointerDownHandler// required interfa
 
     public void OnPointerDown(PointerEventData ped)
     {
-        float clicker = DebugPoint(ped);
-        editor.toucherDown(clicker);
+        editor.toucherDown(LocalPointerX(ped));
 
 
     }
@@ -45,7 +44,7 @@ public class BasicAudio1 : MonoBehaviour, IPointerDownHandler// required interfa
     /// Returns the press x in this RectTransform's local space, or 0 when the screen point cannot
     /// be mapped onto the rect.
     /// </summary>
-    float DebugPoint(PointerEventData ped)
+    float LocalPointerX(PointerEventData ped)
     {
 
         Vector2 localPoint;

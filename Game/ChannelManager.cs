@@ -23,7 +23,7 @@ public class ChannelManager : MonoBehaviour
     /// <summary>
     /// Orders clip objects by their Slider value, lowest first.
     /// </summary>
-    static int SortByScore(GameObject p1, GameObject p2)
+    static int SortByValue(GameObject p1, GameObject p2)
     {
         return p1.GetComponent<Slider>().value.CompareTo(p2.GetComponent<Slider>().value);
     }
@@ -32,7 +32,7 @@ public class ChannelManager : MonoBehaviour
     {
         if (clips.Count > 0)
         {
-            clips.Sort(SortByScore);
+            clips.Sort(SortByValue);
         }
        
     }
@@ -63,23 +63,23 @@ public class ChannelManager : MonoBehaviour
             if (clip != null)
             {
                 // Samples from the playhead to this clip's start.
-                int validator = clip.GetComponent<ClipData>().startPos - editHeadval;
+                int samplesToStart = clip.GetComponent<ClipData>().startPos - editHeadval;
 
 
-                // A clip ahead waits validator / frequency seconds: 22050 samples at 44100 Hz is
+                // A clip ahead waits samplesToStart / frequency seconds: 22050 samples at 44100 Hz is
                 // 0.5 s. A clip already started within twice its startOffset is sought forward by
                 // that distance and started there; clips further back are left alone.
-                if (validator > 0)
+                if (samplesToStart > 0)
                 {
-                    double actualorderPlaytime = (double)((double)validator / (double)edit.GetComponent<AudioSource>().clip.frequency);
+                    double actualorderPlaytime = (double)samplesToStart / (double)edit.GetComponent<AudioSource>().clip.frequency;
 
                     clipinQuene.Add(clip);
                     cliptimetoPlay.Add(actualorderPlaytime);
 
                 }
-                else if (validator <= 0 && validator > -(clip.GetComponent<ClipData>().startOffset * 2))
+                else if (samplesToStart <= 0 && samplesToStart > -(clip.GetComponent<ClipData>().startOffset * 2))
                 {
-                    clip.GetComponent<AudioSource>().timeSamples = Mathf.Abs(validator);
+                    clip.GetComponent<AudioSource>().timeSamples = Mathf.Abs(samplesToStart);
                     clip.GetComponent<AudioSource>().Play();
                 }
 

@@ -67,7 +67,7 @@ public class ClipData : MonoBehaviour, IBeginDragHandler, IEndDragHandler
     /// <summary>
     /// Gives the pointer's x inside the handle rectangle, or 0 when the point cannot be mapped.
     /// </summary>
-    float DebugPoint(PointerEventData ped)
+    float LocalPointerX(PointerEventData ped)
     {
         Vector2 localPoint;
         if (RectTransformUtility.ScreenPointToLocalPointInRectangle(clipslide.handleRect, ped.position, ped.pressEventCamera, out localPoint))
@@ -82,8 +82,8 @@ public class ClipData : MonoBehaviour, IBeginDragHandler, IEndDragHandler
     /// </summary>
     public void OnBeginDrag(PointerEventData eventData)
     {
-        float ouch = DebugPoint(eventData);
-        falseHandleRatio = ouch/clipslide.handleRect.rect.width;
+        float grabX = LocalPointerX(eventData);
+        falseHandleRatio = grabX/clipslide.handleRect.rect.width;
     }
     /// <summary>
     /// Looks up the tracks and undo manager early so that placement calls made before Start can use
@@ -458,8 +458,8 @@ public class ClipData : MonoBehaviour, IBeginDragHandler, IEndDragHandler
 
         // Maps local x from the range -500..500 to a ratio from 0 to 1. Example: x = 0 gives 0.5,
         // so with maxValue 100000 the clip lands at 50000.
-        float newRToRatio = (gameObject.transform.localPosition.x + 500.0f)/1000.0f;
-        int posIfInChan = (int)(newRToRatio * clipslide.maxValue);
+        float xRatio = (gameObject.transform.localPosition.x + 500.0f)/1000.0f;
+        int posIfInChan = (int)(xRatio * clipslide.maxValue);
         // Subtracts the point where the handle was grabbed, so the clip lands where the pointer
         // held it rather than where its left edge is. Example: a falseHandleRatio of 0.1 on a
         // 40000-sample clip subtracts 4000.

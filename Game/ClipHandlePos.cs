@@ -14,7 +14,7 @@ public class ClipHandlePos : MonoBehaviour
     {
     }
 
-    private float DebugPoint(PointerEventData ped)
+    private float LocalPointerX(PointerEventData ped)
     {
         Vector2 ret;
         // Returns 0 when the press misses the plane, which is indistinguishable from a hit exactly

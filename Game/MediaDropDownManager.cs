@@ -18,24 +18,24 @@ public class MediaDropDownManager : MonoBehaviour
 
      void Start()
     {
-        foreach (AudioClip clips in projectClips)
+        foreach (AudioClip clip in projectClips)
         {
             droper.options.Add(new Dropdown.OptionData()
             {
-                text = clips.name,
+                text = clip.name,
             });
-            Debug.Log(clips.samples);
+            Debug.Log(clip.samples);
         }
     }
 
-    public void createNewDropper(AudioClip clips)
+    public void createNewDropper(AudioClip clip)
     {
         // The clip and its option are added together, so option N keeps pointing at projectClips[N
         // - 1].
-        projectClips.Add(clips);
+        projectClips.Add(clip);
         droper.options.Add(new Dropdown.OptionData()
         {
-            text = clips.name,
+            text = clip.name,
         });
     }
 

@@ -15,12 +15,12 @@ public class SelectManager : MonoBehaviour
 
     public void SetSelected(Transform t)
     {
-        int num = t.GetSiblingIndex();
+        int index = t.GetSiblingIndex();
 
         // Tapping the selected entry again deselects it and hides the okay button.
-        if (transform.GetChild(num).GetComponent<Image>().color == selected)
+        if (transform.GetChild(index).GetComponent<Image>().color == selected)
         {
-            transform.GetChild(num).GetComponent<Image>().color = unselected;
+            transform.GetChild(index).GetComponent<Image>().color = unselected;
             okayButton.SetActive(false);
         }
         else
@@ -28,7 +28,7 @@ public class SelectManager : MonoBehaviour
             // Starts at 1, so child 0 is never recoloured.
             for (int i = 1; i < transform.childCount; i++)
             {
-                if (i == num)
+                if (i == index)
                 {
                     transform.GetChild(i).GetComponent<Image>().color = selected;
                 }

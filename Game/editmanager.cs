@@ -144,8 +144,8 @@ public class editmanager : MonoBehaviour {
 
         if (didAttach && Input.GetMouseButton(0))
         {
-            float calprt = falseHandler.GetComponent<RectTransform>().sizeDelta.x * falseHandleRatio;
-            falseHandler.transform.position = new Vector3(Input.mousePosition.x - calprt, Input.mousePosition.y, Input.mousePosition.z);
+            float grabOffset = falseHandler.GetComponent<RectTransform>().sizeDelta.x * falseHandleRatio;
+            falseHandler.transform.position = new Vector3(Input.mousePosition.x - grabOffset, Input.mousePosition.y, Input.mousePosition.z);
         }
 
         // The start Y and current Y are cleared here, but deltamouseYPos is cleared inside
@@ -310,23 +310,22 @@ public class editmanager : MonoBehaviour {
         // branch and the mono branch do the same work.
         if (auder.clip.channels > 1)
         {
-            AudioClip devClip = waver.RarePepeCrop(auder.clip);
-            Texture2D holySCRip = waver.GetWaveformTex(devClip);
+            AudioClip croppedClip = waver.RarePepeCrop(auder.clip);
+            Texture2D waveformTex = waver.GetWaveformTex(croppedClip);
 
 
-            GameObject dickpick = simpleImport(devClip, holySCRip);
+            GameObject newClip = simpleImport(croppedClip, waveformTex);
 
-            attach(dickpick);
+            attach(newClip);
         }
         else
         {
-            AudioClip oldclip = auder.clip;
-            AudioClip clipToUse = waver.RarePepeCrop(oldclip);
-            Texture2D holySCRip = waver.GetWaveformTex(clipToUse);
+            AudioClip clipToUse = waver.RarePepeCrop(auder.clip);
+            Texture2D waveformTex = waver.GetWaveformTex(clipToUse);
 
-            GameObject dickpick = simpleImport(clipToUse, holySCRip);
+            GameObject newClip = simpleImport(clipToUse, waveformTex);
 
-            attach(dickpick);
+            attach(newClip);
         }
     }
 
@@ -334,97 +333,97 @@ public class editmanager : MonoBehaviour {
     {
         // The new clip shares the AudioClip of the copied clip, and the waveform texture is drawn
         // again from it.
-        AudioClip devClip = clip.GetComponent<AudioSource>().clip;
+        AudioClip audioClip = clip.GetComponent<AudioSource>().clip;
 
-        Texture2D holySCRip = waver.GetWaveformTex(devClip);
+        Texture2D waveformTex = waver.GetWaveformTex(audioClip);
 
 
-        GameObject dickpick = simpleImport(devClip, holySCRip);
+        GameObject newClip = simpleImport(audioClip, waveformTex);
 
 
 
 
         if (tog1.isOn)
         {
-            dickpick.GetComponent<ClipData>().channelNum = 1;
-            channel1Mang.clips.Add(dickpick);
+            newClip.GetComponent<ClipData>().channelNum = 1;
+            channel1Mang.clips.Add(newClip);
             // playbackTouch is set during placement so that FixedUpdate does not overwrite
             // mainTime while the clip is positioned. It is cleared at the end of the method.
             playbackTouch = true;
 
-            dickpick.transform.SetParent(channel1Mang.transform);
-            dickpick.transform.localPosition = new Vector3(0,channel1Mang.transform.localPosition.y - 50,0);
+            newClip.transform.SetParent(channel1Mang.transform);
+            newClip.transform.localPosition = new Vector3(0,channel1Mang.transform.localPosition.y - 50,0);
 
-            dickpick.GetComponent<ClipData>().isReleased = false;
-            dickpick.GetComponent<ClipData>().Start();
+            newClip.GetComponent<ClipData>().isReleased = false;
+            newClip.GetComponent<ClipData>().Start();
             // The new clip starts at the playhead, with its half-length added as the start offset.
             // This uses copyClip rather than the clip parameter, so both must refer to the same
             // object.
-            dickpick.GetComponent<ClipData>().putBackAtPos((int)mainTime.value + copyClip.GetComponent<ClipData>().startOffset, 1);
+            newClip.GetComponent<ClipData>().putBackAtPos((int)mainTime.value + copyClip.GetComponent<ClipData>().startOffset, 1);
 
 
         }
         else if (tog2.isOn)
         {
 
-            dickpick.GetComponent<ClipData>().channelNum = 2;
-            channel2Mang.clips.Add(dickpick);
+            newClip.GetComponent<ClipData>().channelNum = 2;
+            channel2Mang.clips.Add(newClip);
             playbackTouch = true;
 
-            dickpick.transform.SetParent(channel2Mang.transform);
-            dickpick.transform.localPosition = new Vector3(0, channel2Mang.transform.localPosition.y + 25, 0);
+            newClip.transform.SetParent(channel2Mang.transform);
+            newClip.transform.localPosition = new Vector3(0, channel2Mang.transform.localPosition.y + 25, 0);
 
-            dickpick.GetComponent<ClipData>().isReleased = false;
-            dickpick.GetComponent<ClipData>().Start();
-            dickpick.GetComponent<ClipData>().putBackAtPos((int)mainTime.value + copyClip.GetComponent<ClipData>().startOffset, 2);
+            newClip.GetComponent<ClipData>().isReleased = false;
+            newClip.GetComponent<ClipData>().Start();
+            newClip.GetComponent<ClipData>().putBackAtPos((int)mainTime.value + copyClip.GetComponent<ClipData>().startOffset, 2);
 
 
         }
         else if (tog3.isOn)
         {
-            dickpick.GetComponent<ClipData>().channelNum = 3;
-            channel3Mang.clips.Add(dickpick);
+            newClip.GetComponent<ClipData>().channelNum = 3;
+            channel3Mang.clips.Add(newClip);
             playbackTouch = true;
 
-            dickpick.transform.SetParent(channel3Mang.transform);
-            dickpick.transform.localPosition = new Vector3(0, channel3Mang.transform.localPosition.y + 100, 0);
+            newClip.transform.SetParent(channel3Mang.transform);
+            newClip.transform.localPosition = new Vector3(0, channel3Mang.transform.localPosition.y + 100, 0);
 
-            dickpick.GetComponent<ClipData>().isReleased = false;
-            dickpick.GetComponent<ClipData>().Start();
-            dickpick.GetComponent<ClipData>().putBackAtPos((int)mainTime.value + copyClip.GetComponent<ClipData>().startOffset, 3);
+            newClip.GetComponent<ClipData>().isReleased = false;
+            newClip.GetComponent<ClipData>().Start();
+            newClip.GetComponent<ClipData>().putBackAtPos((int)mainTime.value + copyClip.GetComponent<ClipData>().startOffset, 3);
 
 
         }
         else if (tog4.isOn)
         {
-            dickpick.GetComponent<ClipData>().channelNum = 4;
-            channel4Mang.clips.Add(dickpick);
+            newClip.GetComponent<ClipData>().channelNum = 4;
+            channel4Mang.clips.Add(newClip);
             playbackTouch = true;
 
-            dickpick.transform.SetParent(channel4Mang.transform);
-            dickpick.transform.localPosition = new Vector3(0, channel4Mang.transform.localPosition.y + 175, 0);
+            newClip.transform.SetParent(channel4Mang.transform);
+            newClip.transform.localPosition = new Vector3(0, channel4Mang.transform.localPosition.y + 175, 0);
 
-            dickpick.GetComponent<ClipData>().isReleased = false;
-            dickpick.GetComponent<ClipData>().Start();
-            dickpick.GetComponent<ClipData>().putBackAtPos((int)mainTime.value + copyClip.GetComponent<ClipData>().startOffset, 4);
+            newClip.GetComponent<ClipData>().isReleased = false;
+            newClip.GetComponent<ClipData>().Start();
+            newClip.GetComponent<ClipData>().putBackAtPos((int)mainTime.value + copyClip.GetComponent<ClipData>().startOffset, 4);
 
 
         }
 
-        dickpick.GetComponent<ClipData>().mayDrag = false;
-        dickpick.GetComponent<ClipData>().DragCount = 0;
+        newClip.GetComponent<ClipData>().mayDrag = false;
+        newClip.GetComponent<ClipData>().DragCount = 0;
 
         falseHandler.SetActive(false);
-        dickpick.transform.GetChild(1).transform.GetChild(0).gameObject.SetActive(true);
+        newClip.transform.GetChild(1).transform.GetChild(0).gameObject.SetActive(true);
 
         // The playhead moves forward by twice the half-length, which is the full length of the
         // clip. This way a second paste lands right after the first.
-        mainTime.value += (dickpick.GetComponent<ClipData>().startOffset * 2);
+        mainTime.value += (newClip.GetComponent<ClipData>().startOffset * 2);
 
         playbackTouch = false;
 
         // Code 0 in globalUndo marks a paste. The matching clip goes into UndoManager.clips.
-        undoer.gameObject.GetComponent<UndoManager>().clips.Add(dickpick);
+        undoer.gameObject.GetComponent<UndoManager>().clips.Add(newClip);
         undoer.gameObject.GetComponent<UndoManager>().globalUndo.Add(0);
 
     }
@@ -443,7 +442,7 @@ public class editmanager : MonoBehaviour {
     }
 
 
-    public GameObject simpleImport(AudioClip auding, Texture2D tex)
+    public GameObject simpleImport(AudioClip audioClip, Texture2D tex)
     {
 
 
@@ -459,13 +458,13 @@ public class editmanager : MonoBehaviour {
         // Fraction of the sequence this clip covers. Example: a 5 s clip at 44100 Hz in a 60 s
         // sequence gives 220500 / 2646000, about 0.083, which is about 83 units of the 1000-unit
         // track width.
-        double calc = (double)auding.samples / (double)seqLenth.samples;
+        double seqFraction = (double)audioClip.samples / (double)seqLenth.samples;
 
 
 
 
         float h = globalSample;
-        float c = auding.frequency;
+        float c = audioClip.frequency;
         // Corrects for clips whose sample rate differs from the sequence rate. Example: a 22050 Hz
         // clip gives a ratio of 2, so each of its samples spans two timeline samples. Width and
         // start offset are both scaled by this ratio.
@@ -473,7 +472,7 @@ public class editmanager : MonoBehaviour {
         clip.GetComponent<ClipData>().offsetRatio = ratio;
         Debug.Log(h + " Yes " + c + " Ratio " + ratio);
 
-        clip.transform.GetChild(1).transform.GetChild(0).GetComponent<RectTransform>().sizeDelta = new Vector2((float)calc * 1000 * ratio, 0);
+        clip.transform.GetChild(1).transform.GetChild(0).GetComponent<RectTransform>().sizeDelta = new Vector2((float)seqFraction * 1000 * ratio, 0);
         clip.GetComponent<Slider>().maxValue = seqLenth.samples;
 
 
@@ -498,7 +497,7 @@ public class editmanager : MonoBehaviour {
         // The real waveform stays hidden while falseHandler follows the pointer. It is shown again
         // when the mouse button is released in Update, or straight away in pasterImport.
         clip.transform.GetChild(1).transform.GetChild(0).gameObject.SetActive(false);
-        falseHandler.GetComponent<RectTransform>().sizeDelta = new Vector2((float)calc * 1000 * scaleSlide.value * clip.GetComponent<ClipData>().offsetRatio, 75);
+        falseHandler.GetComponent<RectTransform>().sizeDelta = new Vector2((float)seqFraction * 1000 * scaleSlide.value * clip.GetComponent<ClipData>().offsetRatio, 75);
 
         falseHandler.GetComponent<RawImage>().texture = tex;
 
@@ -509,11 +508,11 @@ public class editmanager : MonoBehaviour {
 
 
 
-        clip.GetComponent<AudioSource>().clip = auding;
+        clip.GetComponent<AudioSource>().clip = audioClip;
         // Half the clip's length in timeline samples. The clip slider seems to place a clip by its
         // centre, so this half-length turns a start position into a slider value. Example: 220500
         // samples at ratio 1 give 110250.
-        clip.GetComponent<ClipData>().startOffset = (int)(auding.samples / 2f * ratio);
+        clip.GetComponent<ClipData>().startOffset = (int)(audioClip.samples / 2f * ratio);
 
 
         // channelNum 0 marks a clip that has not yet been placed on one of the four tracks.
@@ -521,7 +520,7 @@ public class editmanager : MonoBehaviour {
         clip.GetComponent<ClipData>().channelNum = 0;
 
         // Unlike startOffset, this value uses auder's clip length with no rate ratio.
-        clip.GetComponent<ClipData>().value = (int)(auder.clip.samples / 2);
+        clip.GetComponent<ClipData>().value = auder.clip.samples / 2;
 
         // Selection only moves to the new clip when something was selected before. With
         // lastSelClip null, the new clip is not selected.
@@ -549,21 +548,21 @@ public class editmanager : MonoBehaviour {
             clip.transform.localScale = new Vector3(1, 1, 1);
             // This import path scales width without the sample-rate ratio, so it assumes the
             // source clip matches globalSample.
-            double calc = (double)auder.clip.samples / (double)seqLenth.samples;
-            Debug.Log(calc + "ok" + ((float)auder.clip.samples / (float)globalSample));
-            clip.transform.GetChild(1).transform.GetChild(0).GetComponent<RectTransform>().sizeDelta = new Vector2((float)calc * 1000, 0);
+            double seqFraction = (double)auder.clip.samples / (double)seqLenth.samples;
+            Debug.Log(seqFraction + "ok" + ((float)auder.clip.samples / (float)globalSample));
+            clip.transform.GetChild(1).transform.GetChild(0).GetComponent<RectTransform>().sizeDelta = new Vector2((float)seqFraction * 1000, 0);
             clip.transform.GetChild(1).transform.GetChild(0).GetComponent<RawImage>().texture = waver.texture;
             clip.GetComponent<Slider>().maxValue = seqLenth.samples;
             clip.GetComponent<AudioSource>().clip = auder.clip;
             Debug.Log(auder.clip.channels);
-            clip.GetComponent<ClipData>().startOffset = (int)(auder.clip.samples / 2);
+            clip.GetComponent<ClipData>().startOffset = auder.clip.samples / 2;
 
 
             clip.GetComponent<Slider>().value = 0;
 
             // The new clip is placed with its centre half a clip length after the playhead, so it
             // starts at the playhead.
-            clip.GetComponent<Slider>().value = mainTime.value + (int)(auder.clip.samples / 2);
+            clip.GetComponent<Slider>().value = mainTime.value + auder.clip.samples / 2;
 
 
             channel1Mang.clips.Add(clip);
@@ -584,14 +583,14 @@ public class editmanager : MonoBehaviour {
             clip = Instantiate(clipPrefab, clip2Trans.position, clip2Trans.rotation);
             clip.transform.SetParent(Channel2);
             clip.transform.localScale = new Vector3(1, 1, 1);
-            double calc = (double)auder.clip.samples / (double)seqLenth.samples;
-            Debug.Log(calc);
-            clip.transform.GetChild(1).transform.GetChild(0).GetComponent<RectTransform>().sizeDelta = new Vector2((float)calc * 1000, 0);
+            double seqFraction = (double)auder.clip.samples / (double)seqLenth.samples;
+            Debug.Log(seqFraction);
+            clip.transform.GetChild(1).transform.GetChild(0).GetComponent<RectTransform>().sizeDelta = new Vector2((float)seqFraction * 1000, 0);
             clip.transform.GetChild(1).transform.GetChild(0).GetComponent<RawImage>().texture = waver.texture;
             clip.GetComponent<Slider>().maxValue = seqLenth.samples;
             clip.GetComponent<AudioSource>().clip = auder.clip;
             Debug.Log(auder.clip.channels);
-            clip.GetComponent<ClipData>().startOffset = (int)(auder.clip.samples / 2);
+            clip.GetComponent<ClipData>().startOffset = auder.clip.samples / 2;
 
             if (lastSelClip != null)
             {
@@ -604,7 +603,7 @@ public class editmanager : MonoBehaviour {
 
             clip.GetComponent<Slider>().value = 0;
 
-            clip.GetComponent<Slider>().value = mainTime.value + (int)(auder.clip.samples / 2);
+            clip.GetComponent<Slider>().value = mainTime.value + auder.clip.samples / 2;
 
 
             channel2Mang.clips.Add(clip);
@@ -617,14 +616,14 @@ public class editmanager : MonoBehaviour {
             clip = Instantiate(clipPrefab, clip3Trans.position, clip3Trans.rotation);
             clip.transform.SetParent(Channel3);
             clip.transform.localScale = new Vector3(1, 1, 1);
-            double calc = (double)auder.clip.samples / (double)seqLenth.samples;
-            Debug.Log(calc);
-            clip.transform.GetChild(1).transform.GetChild(0).GetComponent<RectTransform>().sizeDelta = new Vector2((float)calc * 1000, 0);
+            double seqFraction = (double)auder.clip.samples / (double)seqLenth.samples;
+            Debug.Log(seqFraction);
+            clip.transform.GetChild(1).transform.GetChild(0).GetComponent<RectTransform>().sizeDelta = new Vector2((float)seqFraction * 1000, 0);
             clip.transform.GetChild(1).transform.GetChild(0).GetComponent<RawImage>().texture = waver.texture;
             clip.GetComponent<Slider>().maxValue = seqLenth.samples;
             clip.GetComponent<AudioSource>().clip = auder.clip;
             Debug.Log(auder.clip.channels);
-            clip.GetComponent<ClipData>().startOffset = (int)(auder.clip.samples / 2);
+            clip.GetComponent<ClipData>().startOffset = auder.clip.samples / 2;
 
             if (lastSelClip != null)
             {
@@ -634,7 +633,7 @@ public class editmanager : MonoBehaviour {
             }
             clip.GetComponent<Slider>().value = 0;
 
-            clip.GetComponent<Slider>().value = mainTime.value + (int)(auder.clip.samples / 2);
+            clip.GetComponent<Slider>().value = mainTime.value + auder.clip.samples / 2;
 
 
             channel3Mang.clips.Add(clip);
@@ -646,14 +645,14 @@ public class editmanager : MonoBehaviour {
             clip = Instantiate(clipPrefab, clip4Trans.position, clip4Trans.rotation);
             clip.transform.SetParent(Channel4);
             clip.transform.localScale = new Vector3(1, 1, 1);
-            double calc = (double)auder.clip.samples / (double)seqLenth.samples;
-            Debug.Log(calc);
-            clip.transform.GetChild(1).transform.GetChild(0).GetComponent<RectTransform>().sizeDelta = new Vector2((float)calc * 1000, 0);
+            double seqFraction = (double)auder.clip.samples / (double)seqLenth.samples;
+            Debug.Log(seqFraction);
+            clip.transform.GetChild(1).transform.GetChild(0).GetComponent<RectTransform>().sizeDelta = new Vector2((float)seqFraction * 1000, 0);
             clip.transform.GetChild(1).transform.GetChild(0).GetComponent<RawImage>().texture = waver.texture;
             clip.GetComponent<Slider>().maxValue = seqLenth.samples;
             clip.GetComponent<AudioSource>().clip = auder.clip;
             Debug.Log(auder.clip.channels);
-            clip.GetComponent<ClipData>().startOffset = (int)(auder.clip.samples / 2);
+            clip.GetComponent<ClipData>().startOffset = auder.clip.samples / 2;
 
             if (lastSelClip != null)
             {
@@ -664,7 +663,7 @@ public class editmanager : MonoBehaviour {
 
             clip.GetComponent<Slider>().value = 0;
 
-            clip.GetComponent<Slider>().value = mainTime.value + (int)(auder.clip.samples / 2);
+            clip.GetComponent<Slider>().value = mainTime.value + auder.clip.samples / 2;
 
             channel4Mang.clips.Add(clip);
             channel4Mang.sorter();
@@ -675,18 +674,18 @@ public class editmanager : MonoBehaviour {
             clip = Instantiate(clipPrefab, clip1Trans.position, clip1Trans.rotation);
             clip.transform.SetParent(Channel1);
             clip.transform.localScale = new Vector3(1, 1, 1);
-            double calc = (double)auder.clip.samples / (double)seqLenth.samples;
-            Debug.Log(calc);
-            clip.transform.GetChild(1).transform.GetChild(0).GetComponent<RectTransform>().sizeDelta = new Vector2((float)calc * 1000, 0);
+            double seqFraction = (double)auder.clip.samples / (double)seqLenth.samples;
+            Debug.Log(seqFraction);
+            clip.transform.GetChild(1).transform.GetChild(0).GetComponent<RectTransform>().sizeDelta = new Vector2((float)seqFraction * 1000, 0);
             clip.transform.GetChild(1).transform.GetChild(0).GetComponent<RawImage>().texture = waver.texture;
             clip.GetComponent<Slider>().maxValue = seqLenth.samples;
             clip.GetComponent<AudioSource>().clip = auder.clip;
             Debug.Log(auder.clip.channels);
-            clip.GetComponent<ClipData>().startOffset = (int)(auder.clip.samples / 2);
+            clip.GetComponent<ClipData>().startOffset = auder.clip.samples / 2;
 
             clip.GetComponent<Slider>().value = 0;
 
-            clip.GetComponent<Slider>().value = mainTime.value + (int)(auder.clip.samples / 2);
+            clip.GetComponent<Slider>().value = mainTime.value + auder.clip.samples / 2;
 
 
             channel1Mang.clips.Add(clip);
