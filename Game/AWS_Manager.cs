@@ -132,13 +132,13 @@ public class AWS_Manager : MonoBehaviour
         Debug.Log("AWS_Manager Upload - " + fileNameNoExt);
 
         // The file must exist, or this throws before any request is built.
-        FileStream _sw = new FileStream(Application.persistentDataPath + "/GenData/" + fileNameNoExt + ".txt", FileMode.Open, FileAccess.Read, FileShare.Read);
+        FileStream stream = new FileStream(Application.persistentDataPath + "/GenData/" + fileNameNoExt + ".txt", FileMode.Open, FileAccess.Read, FileShare.Read);
 
         var request = new PostObjectRequest()
         {
             Bucket = S3BucketName,
             Key = fileNameNoExt + ".txt",
-            InputStream = _sw,
+            InputStream = stream,
             CannedACL = S3CannedACL.Private
         };
         
@@ -190,14 +190,14 @@ public class AWS_Manager : MonoBehaviour
         Debug.Log("AWS_Manager UploadTemp - " + fileNameNoExt);
 
         // Uploads whatever was last written to temp.txt under the given name's key.
-        FileStream _sw = new FileStream(Application.persistentDataPath + "/GenData/temp.txt", FileMode.Open, FileAccess.Read, FileShare.Read);
+        FileStream stream = new FileStream(Application.persistentDataPath + "/GenData/temp.txt", FileMode.Open, FileAccess.Read, FileShare.Read);
 
 
         var request = new PostObjectRequest()
         {
             Bucket = S3BucketName,
             Key = fileNameNoExt + ".txt",
-            InputStream = _sw,
+            InputStream = stream,
             CannedACL = S3CannedACL.Private
         };
         

@@ -87,11 +87,11 @@ public class Effects : MonoBehaviour {
 			// event calls ChangeFxChannel, the slider writes below land on channel j rather than
 			// the one shown before loading.
 			channelChoice.value = j;
-			string[] split1 = { "," };
+			string[] separators = { "," };
 			// Fields 0-19 are always present. Volume and pitch (20 and 21) are read only when the
 			// line is longer, so lines that hold just the first twenty fields still load and leave
 			// volume and pitch as they are.
-			string[] ef = arr[j].Split (split1, System.StringSplitOptions.None);
+			string[] ef = arr[j].Split (separators, System.StringSplitOptions.None);
 
 			distSlider.value = float.Parse (ef [0]);
 			lowCutoffSlider.value = float.Parse (ef [1]);
@@ -140,64 +140,64 @@ public class Effects : MonoBehaviour {
 
 			string ef = string.Empty;
 
-			float dis;
+			float val;
 			// Values come from the mixer, not from the sliders, so channels that are not selected
 			// are saved too.
-			channels [j].channel.audioMixer.GetFloat ("distortionLevel", out dis);
-			ef += dis.ToString ("F2") + ",";
+			channels [j].channel.audioMixer.GetFloat ("distortionLevel", out val);
+			ef += val.ToString ("F2") + ",";
 
-			channels [j].channel.audioMixer.GetFloat ("lowpassCutoffFreq", out dis);
-			ef += dis.ToString ("F2") + ",";
-			channels [j].channel.audioMixer.GetFloat ("lowpassResonance", out dis);
-			ef += dis.ToString ("F2") + ",";
-			channels [j].channel.audioMixer.GetFloat ("highpassCutoffFreq", out dis);
-			ef += dis.ToString ("F2") + ",";
-			channels [j].channel.audioMixer.GetFloat ("highpassResonance", out dis);
-			ef += dis.ToString ("F2") + ",";
+			channels [j].channel.audioMixer.GetFloat ("lowpassCutoffFreq", out val);
+			ef += val.ToString ("F2") + ",";
+			channels [j].channel.audioMixer.GetFloat ("lowpassResonance", out val);
+			ef += val.ToString ("F2") + ",";
+			channels [j].channel.audioMixer.GetFloat ("highpassCutoffFreq", out val);
+			ef += val.ToString ("F2") + ",";
+			channels [j].channel.audioMixer.GetFloat ("highpassResonance", out val);
+			ef += val.ToString ("F2") + ",";
 
-			channels [j].channel.audioMixer.GetFloat ("flangeWetMix", out dis);
-			ef += dis.ToString ("F2") + ",";
-			channels [j].channel.audioMixer.GetFloat ("flangeDryMix", out dis);
-			ef += dis.ToString ("F2") + ",";
-			channels [j].channel.audioMixer.GetFloat ("flangeDepth", out dis);
-			ef += dis.ToString ("F2") + ",";
-			channels [j].channel.audioMixer.GetFloat ("flangeRate", out dis);
+			channels [j].channel.audioMixer.GetFloat ("flangeWetMix", out val);
+			ef += val.ToString ("F2") + ",";
+			channels [j].channel.audioMixer.GetFloat ("flangeDryMix", out val);
+			ef += val.ToString ("F2") + ",";
+			channels [j].channel.audioMixer.GetFloat ("flangeDepth", out val);
+			ef += val.ToString ("F2") + ",";
+			channels [j].channel.audioMixer.GetFloat ("flangeRate", out val);
 			// Rate, delay and pitch values use three decimals and the rest use two. For example, a
 			// flange rate of 0.1234 is saved as "0.123".
-			ef += dis.ToString ("F3") + ",";
+			ef += val.ToString ("F3") + ",";
 
-			channels [j].channel.audioMixer.GetFloat ("echoWetMix", out dis);
-			ef += dis.ToString ("F2") + ",";
-			channels [j].channel.audioMixer.GetFloat ("echoDryMix", out dis);
-			ef += dis.ToString ("F2") + ",";
-			channels [j].channel.audioMixer.GetFloat ("echoDelay", out dis);
-			ef += dis.ToString ("F3") + ",";
-			channels [j].channel.audioMixer.GetFloat ("echoDecay", out dis);
-			ef += dis.ToString ("F2") + ",";
+			channels [j].channel.audioMixer.GetFloat ("echoWetMix", out val);
+			ef += val.ToString ("F2") + ",";
+			channels [j].channel.audioMixer.GetFloat ("echoDryMix", out val);
+			ef += val.ToString ("F2") + ",";
+			channels [j].channel.audioMixer.GetFloat ("echoDelay", out val);
+			ef += val.ToString ("F3") + ",";
+			channels [j].channel.audioMixer.GetFloat ("echoDecay", out val);
+			ef += val.ToString ("F2") + ",";
 
-			channels [j].channel.audioMixer.GetFloat ("chorusWetMix1", out dis);
-			ef += dis.ToString ("F2") + ",";
-			channels [j].channel.audioMixer.GetFloat ("chorusDryMix", out dis);
-			ef += dis.ToString ("F2") + ",";
-			channels [j].channel.audioMixer.GetFloat ("chorusDepth", out dis);
-			ef += dis.ToString ("F2") + ",";
-			channels [j].channel.audioMixer.GetFloat ("chorusDelay", out dis);
-			ef += dis.ToString ("F3") + ",";
-			channels [j].channel.audioMixer.GetFloat ("chorusRate", out dis);
-			ef += dis.ToString ("F3") + ",";
-			channels [j].channel.audioMixer.GetFloat ("chorusFeedback", out dis);
-			ef += dis.ToString ("F2") + ",";
+			channels [j].channel.audioMixer.GetFloat ("chorusWetMix1", out val);
+			ef += val.ToString ("F2") + ",";
+			channels [j].channel.audioMixer.GetFloat ("chorusDryMix", out val);
+			ef += val.ToString ("F2") + ",";
+			channels [j].channel.audioMixer.GetFloat ("chorusDepth", out val);
+			ef += val.ToString ("F2") + ",";
+			channels [j].channel.audioMixer.GetFloat ("chorusDelay", out val);
+			ef += val.ToString ("F3") + ",";
+			channels [j].channel.audioMixer.GetFloat ("chorusRate", out val);
+			ef += val.ToString ("F3") + ",";
+			channels [j].channel.audioMixer.GetFloat ("chorusFeedback", out val);
+			ef += val.ToString ("F2") + ",";
 			// The reverb is stored as the preset index last applied to this channel, because the
 			// mixer holds only the expanded parameters.
 			ef += channels[j].reverbNum + ",";
 
-			channels [j].channel.audioMixer.GetFloat ("volume", out dis);
-			ef += dis.ToString ("F2") + ",";
+			channels [j].channel.audioMixer.GetFloat ("volume", out val);
+			ef += val.ToString ("F2") + ",";
 
-			channels [j].channel.audioMixer.GetFloat ("pitch", out dis);
+			channels [j].channel.audioMixer.GetFloat ("pitch", out val);
 			// The last field has no trailing comma, so Split on load yields exactly twenty-two
 			// fields.
-			ef += dis.ToString ("F3");
+			ef += val.ToString ("F3");
 
 			data.Add (ef);
 		}
@@ -314,7 +314,7 @@ public class Effects : MonoBehaviour {
 	/// Resets only the working channel and records the whole change as one undo step, using the
 	/// Effects2String snapshot taken before and after.
 	/// </summary>
-	public void ResetEffect(){ //reset all
+	public void ResetEffect(){
 		string before = Effects2String ();
 		distSlider.value = 0;
 		// Each slider is set and its setter is also called directly, so the mixer gets the default
@@ -392,7 +392,7 @@ public class Effects : MonoBehaviour {
 		// The working channel index is borrowed as the loop variable so each setter writes to
 		// channel i, and the saved value is put back afterwards. The sliders keep showing the
 		// defaults, which now match the restored channel.
-		int l = i;
+		int savedChannel = i;
 		for (i = 0; i < channels.Length; i++) { 
 			Distortion (0);
 			LowpassCutoff (20000);
@@ -412,7 +412,7 @@ public class Effects : MonoBehaviour {
 				AutotuneFFT (4096);
 			}
 		}
-		i = l;
+		i = savedChannel;
 
 		if (areYouSure != null) {
 			// Index 0 sends the confirmation panel behind its siblings.
@@ -454,8 +454,8 @@ public class Effects : MonoBehaviour {
 	/// values to the mixer for the working channel.
 	/// </summary>
 	public void String2Effects(string arg){
-		string[] split1 = { "," };
-		string[] ef = arg.Split (split1, System.StringSplitOptions.None);
+		string[] separators = { "," };
+		string[] ef = arg.Split (separators, System.StringSplitOptions.None);
 		distSlider.value = float.Parse (ef [0]);
 		lowCutoffSlider.value = float.Parse (ef [1]);
 		lowResSlider.value = float.Parse (ef [2]);

@@ -50,8 +50,8 @@ public class Files : MonoBehaviour
 		packs[0].name = "Default Pack";
 		foreach (Object o in samps)
 		{
-			AudioClip temp = Instantiate(Resources.Load("DefaultPack/" + o.name, typeof(AudioClip))) as AudioClip;
-			Sort2Types(temp, o.name, 0);
+			AudioClip clip = Instantiate(Resources.Load("DefaultPack/" + o.name, typeof(AudioClip))) as AudioClip;
+			Sort2Types(clip, o.name, 0);
 		}
 
 		//Create the reocording folder in the Persistant path
@@ -90,12 +90,12 @@ public class Files : MonoBehaviour
         diArr = di.GetDirectories();
         for (int i = 0; i < diArr.Length; i++)
         {
-            int tempInt = packs.Count;
+            int packNum = packs.Count;
             //Adds a new option to the dropdown and create a new sample pack
             bm.beatMachDrop.options.Add(new Dropdown.OptionData { text = diArr[i].Name });
             packs.Add(new SamPack());
-            packs[tempInt].name = diArr[i].Name;
-            LoadClips(i, tempInt);
+            packs[packNum].name = diArr[i].Name;
+            LoadClips(i, packNum);
         }
 
         if (!Directory.Exists(Application.persistentDataPath + "/GenData"))
@@ -118,15 +118,15 @@ public class Files : MonoBehaviour
     public void RefreshSamplesInExistingPacks() {
         DirectoryInfo di = new DirectoryInfo(Application.persistentDataPath + "/Sample Packs");
         diArr = di.GetDirectories();
-        int diArrMatcher = packs.Count - diArr.Length;
+        int packNum = packs.Count - diArr.Length;
         for (int i = 0; i < diArr.Length; i++)
         {
             // The pack's samples leave the type lists too, as LoadClips adds them there again.
             foreach (List<Sample> typeList in new List<Sample>[] { kicks, snares, hats, toms, claps, percs, synths, tones, vocals, cymbals, others, users })
-                typeList.RemoveAll(packs[diArrMatcher].samps.Contains);
-            packs[diArrMatcher].samps.Clear();
-            LoadClips(i, diArrMatcher);
-            diArrMatcher++;
+                typeList.RemoveAll(packs[packNum].samps.Contains);
+            packs[packNum].samps.Clear();
+            LoadClips(i, packNum);
+            packNum++;
         }
         StartCoroutine(DelayedRefresh());
     }
@@ -171,111 +171,111 @@ public class Files : MonoBehaviour
             }
             else
             {
-                AudioClip temp = DownloadHandlerAudioClip.GetContent(www);
-                Sort2Types(temp, Path.GetFileNameWithoutExtension(file.Name), packNum);
+                AudioClip clip = DownloadHandlerAudioClip.GetContent(www);
+                Sort2Types(clip, Path.GetFileNameWithoutExtension(file.Name), packNum);
             }
         }
     }
-    public void Sort2Types(AudioClip temp, string file, int packNum)
+    public void Sort2Types(AudioClip clip, string file, int packNum)
     {
         string[] values = file.Split(new string[] { "_", "." }, System.StringSplitOptions.None);//this is so any number of underscores can be in a file name while being put to the right samp prefab
-        temp.name = string.Empty;
-        Sample tempSamp;
+        clip.name = string.Empty;
+        Sample sample;
         if (values.Length > 1)
         {
-            tempSamp = new Sample(temp);
+            sample = new Sample(clip);
             int lastIndex = values.Length - 1;
             for (int i = 0; i < lastIndex; i++)
             {
                 if (i == 0)
                 {
-                    temp.name += values[i];
+                    clip.name += values[i];
                 }
                 else {
-                    temp.name = temp.name + "_" + values[i];
+                    clip.name = clip.name + "_" + values[i];
                 }
             }
             if (values[lastIndex].Equals("k"))
             {
-                tempSamp.sprite = bm.kickImg;
-                kicks.Add(tempSamp);
+                sample.sprite = bm.kickImg;
+                kicks.Add(sample);
             }
             else if (values[lastIndex].Equals("s"))
             {
-                tempSamp.sprite = bm.snareImg;
-                snares.Add(tempSamp);
+                sample.sprite = bm.snareImg;
+                snares.Add(sample);
             }
             else if (values[lastIndex].Equals("h"))
             {
-                tempSamp.sprite = bm.hatImg;
-                hats.Add(tempSamp);
+                sample.sprite = bm.hatImg;
+                hats.Add(sample);
             }
             else if (values[lastIndex].Equals("t"))
             {
-                tempSamp.sprite = bm.tomImg;
-                toms.Add(tempSamp);
+                sample.sprite = bm.tomImg;
+                toms.Add(sample);
             }
             else if (values[lastIndex].Equals("c"))
             {
-                tempSamp.sprite = bm.clapImg;
-                claps.Add(tempSamp);
+                sample.sprite = bm.clapImg;
+                claps.Add(sample);
             }
             else if (values[lastIndex].Equals("p"))
             {
-                tempSamp.sprite = bm.percImg;
-                percs.Add(tempSamp);
+                sample.sprite = bm.percImg;
+                percs.Add(sample);
             }
             else if (values[lastIndex].Equals("n"))
             {
-                tempSamp.sprite = bm.synthImg;
-                synths.Add(tempSamp);
+                sample.sprite = bm.synthImg;
+                synths.Add(sample);
             }
             else if (values[lastIndex].Equals("e"))
             {
-                tempSamp.sprite = bm.toneImg;
-                tones.Add(tempSamp);
+                sample.sprite = bm.toneImg;
+                tones.Add(sample);
             }
             else if (values[lastIndex].Equals("v"))
             {
-                tempSamp.sprite = bm.vocalImg;
-                vocals.Add(tempSamp);
+                sample.sprite = bm.vocalImg;
+                vocals.Add(sample);
             }
             else if (values[lastIndex].Equals("y"))
             {
-                tempSamp.sprite = bm.cymbalImg;
-                cymbals.Add(tempSamp);
+                sample.sprite = bm.cymbalImg;
+                cymbals.Add(sample);
             }
             else if (values[lastIndex].Equals("o"))
             {
-                tempSamp.sprite = bm.otherImg;
-                others.Add(tempSamp);
+                sample.sprite = bm.otherImg;
+                others.Add(sample);
             }
             else
             {
-                tempSamp.sprite = bm.userImg;
-                users.Add(tempSamp);
+                sample.sprite = bm.userImg;
+                users.Add(sample);
             }
         }
         else {
-            temp.name = values[0];
-            tempSamp = new Sample(temp);
-            tempSamp.sprite = bm.userImg;
-            users.Add(tempSamp);
+            clip.name = values[0];
+            sample = new Sample(clip);
+            sample.sprite = bm.userImg;
+            users.Add(sample);
         }
-        packs[packNum].samps.Add(tempSamp);
+        packs[packNum].samps.Add(sample);
     }
 
     public void Asset2Folder(string packName)
     {
-        int tempInt = packs.Count;
+        int packNum = packs.Count;
         bm.beatMachDrop.options.Add(new Dropdown.OptionData { text = packName });
         Object[] samps = Resources.LoadAll(packName);
-        packs.Insert(tempInt, new SamPack());
-        packs[tempInt].name = packName;
+        packs.Insert(packNum, new SamPack());
+        packs[packNum].name = packName;
         foreach (Object o in samps)
         {
-            AudioClip temp = Instantiate(Resources.Load(packName + "/" + o.name, typeof(AudioClip))) as AudioClip;
-            Sort2Types(temp, o.name, tempInt);
+            AudioClip clip = Instantiate(Resources.Load(packName + "/" + o.name, typeof(AudioClip))) as AudioClip;
+            Sort2Types(clip, o.name, packNum);
         }
     }
 
@@ -305,19 +305,19 @@ public class Files : MonoBehaviour
 		packs[0].name = "Default Pack";
 		foreach (Object o in samps)
 		{
-			AudioClip temp = Instantiate(Resources.Load("DefaultPack/" + o.name, typeof(AudioClip))) as AudioClip;
-			Sort2Types(temp, o.name, 0);
+			AudioClip clip = Instantiate(Resources.Load("DefaultPack/" + o.name, typeof(AudioClip))) as AudioClip;
+			Sort2Types(clip, o.name, 0);
 		}
 		CheckIfSamplePacksAreOwned();
 		DirectoryInfo di = new DirectoryInfo(packPath);
 		diArr = di.GetDirectories();
 		for (int i = 0; i < diArr.Length; i++)
 		{
-			int tempInt = packs.Count;
+			int packNum = packs.Count;
 			bm.beatMachDrop.options.Add(new Dropdown.OptionData { text = diArr[i].Name });
 			packs.Add(new SamPack());
-			packs[tempInt].name = diArr[i].Name;
-			LoadClips(i, tempInt);
+			packs[packNum].name = diArr[i].Name;
+			LoadClips(i, packNum);
 		}
         StartCoroutine(SecondDropdownSwitch());
 	}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 using UnityEngine.UI;
 using YoutubeLight;
 
@@ -27,8 +26,7 @@ public class VideoManager : MonoBehaviour {
 
 	void FinishLoadingUrls()
 	{
-		List<VideoInfo> videoInfos = resolver.videoInfos;
-		foreach (VideoInfo info in videoInfos) {
+		foreach (VideoInfo info in resolver.videoInfos) {
 			print (info.VideoType + " - " + info.Resolution);
 			// Takes only the first MP4 stream at 360p.
 			if (info.VideoType == VideoType.Mp4 && info.Resolution == 360) {
