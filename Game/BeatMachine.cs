@@ -356,10 +356,10 @@ public class BeatMachine : MonoBehaviour {
 							// A rollSpeed of 0.5 packs the hits into half a step and 2 stretches
 							// them over two steps. For example, roll 4 at 120 bpm and speed 1 puts
 							// hits at 0, 0.0625, 0.125 and 0.1875 s.
-							rolling.PlayScheduled(nextEventTime16 + (30f / bpm) * ((float)j / rollCount) * patList[p].noteArr[i, x].rollSpeed + 
+							rolling.PlayScheduled(nextEventTime16 + stepLength * (j / rollCount) * patList[p].noteArr[i, x].rollSpeed + 
 							stepLength * patList[p].shift[i] + patList[p].noteArr[i, x].nudge);
 							if(patList[p].noteArr[i, x].length < 24.3f) {
-								float killTime = (30f / bpm) * ((float)j / rollCount) * patList[p].noteArr[i, x].rollSpeed + 
+								float killTime = stepLength * (j / rollCount) * patList[p].noteArr[i, x].rollSpeed + 
 								stepLength * patList[p].shift[i] + patList[p].noteArr[i, x].nudge
 								+ patList[p].noteArr[i, x].length * 15 / bpm;
 								CreateEventKillRoll(nextEventTime16 + killTime - 0.13f, i, rollIndex);
@@ -374,7 +374,7 @@ public class BeatMachine : MonoBehaviour {
 			}
 			// Advances by exactly one 16th so that timing does not drift with frame rate; a tempo
 			// change takes effect from the next step.
-			nextEventTime16 += 30f/bpm;
+			nextEventTime16 += stepLength;
 			// After step 15 the next step is 0, and the arrangement may move on to the next
 			// pattern.
 			if(x > 14) {

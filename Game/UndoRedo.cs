@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class UndoRedo
 {
-    public delegate void Function(string num);
+    public delegate void Function(string state);
     public Function func;
     public List<string> arg = new List<string>();
 

@@ -372,9 +372,9 @@ public class VAW_BeatMachine : MonoBehaviour
                             // Copies are spread evenly across rollSpeed sixteenths. With roll 4
                             // and speed 1 at 120 bpm they land 0.0625, 0.125 and 0.1875 s after
                             // the main hit.
-                            newAsrc.PlayScheduled(nextEventTime16 + 30 / bpm * (i / rollCount) * patList[p].noteArr[j, x].rollSpeed + stepLength * (patList[p].shift[j]) + patList[p].noteArr[j, x].nudge);
+                            newAsrc.PlayScheduled(nextEventTime16 + stepLength * (i / rollCount) * patList[p].noteArr[j, x].rollSpeed + stepLength * (patList[p].shift[j]) + patList[p].noteArr[j, x].nudge);
                             if (patList[p].noteArr[j, x].length < 24.3) {
-                                float length = 30 / bpm * (i / rollCount) * patList[p].noteArr[j, x].rollSpeed + stepLength * patList[p].shift[j] + patList[p].noteArr[j, x].nudge + patList[p].noteArr[j, x].length * (450f / 30) / bpm;
+                                float length = stepLength * (i / rollCount) * patList[p].noteArr[j, x].rollSpeed + stepLength * patList[p].shift[j] + patList[p].noteArr[j, x].nudge + patList[p].noteArr[j, x].length * (450f / 30) / bpm;
                                 CreateEventKillRoll(nextEventTime16 + length - 0.13f, j, rollIndex);
                             }
                             // Wraps the shared roll index through 0..7. The index carries across
@@ -391,7 +391,7 @@ public class VAW_BeatMachine : MonoBehaviour
             }
             // The next step is advanced by a fixed amount on the audio clock. Tempo changes take
             // effect from the following step and do not drift.
-            nextEventTime16 += 30f / bpm; //update to next step delay
+            nextEventTime16 += stepLength; //update to next step delay
 
             // After step 15 the pattern switch starts. In glitch mode the step is chosen at
             // random, so the switch only runs when a random pick lands on 15.
